@@ -1,4 +1,3 @@
-using PConfig;
 
 namespace PSmtDB
 {
