@@ -1,7 +1,6 @@
 using System;
 using System.IO;
 using System.Net.Json;
-using LorraLor;
 using Xunit;
 
 public class NewMathTests
@@ -11,11 +10,11 @@ public class NewMathTests
     const double PxPerMm = 1080.0 / 398.0;       // m_p / m_mm
     const double OffsetPx = 11 * PxPerMm;        // o_mm in pixels
 
-    static NewMath Configured(Action<JsonObjectCollection> change = null)
+    static LorraLor.NewMath Configured(Action<JsonObjectCollection> change = null)
     {
-        var json = (JsonObjectCollection)new JsonTextParser().Parse(File.ReadAllText("sensor_1080x1920.json"));
+        var json = (JsonObjectCollection)new JsonTextParser().Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "sensor_1080x1920.json")));
         change?.Invoke(json);
-        var math = new NewMath();
+        var math = new LorraLor.NewMath();
         math.SetSetting(json);
         return math;
     }
@@ -40,7 +39,7 @@ public class NewMathTests
         return new[] { c(0, SensorH), c(0, 0), c(SensorW, 0), c(SensorW, SensorH) };
     }
 
-    static double[] Point(NewMath math, int[] n, double temp, int inch, int subType)
+    static double[] Point(LorraLor.NewMath math, int[] n, double temp, int inch, int subType)
     {
         math.NewFiguresStart(n[0], n[1], n[2], n[3], temp, inch, subType);
         return (double[])math.conver_final.Clone();
@@ -106,7 +105,7 @@ public class NewMathTests
     [Fact]
     public void FiguresStartBeforeSetSettingLeavesNoPoint()
     {
-        var math = new NewMath();
+        var math = new LorraLor.NewMath();
         math.NewFiguresStart(1200, 1500, 1800, 1400, 25, 3, 0);
         Assert.Equal(new double[] { 0, 0 }, math.conver_final);
     }
@@ -115,6 +114,6 @@ public class NewMathTests
     public void MissingSettingsKeyThrows()
     {
         var json = (JsonObjectCollection)new JsonTextParser().Parse("{\"v\":346,\"type\":0}");
-        Assert.ThrowsAny<Exception>(() => new NewMath().SetSetting(json));
+        Assert.ThrowsAny<Exception>(() => new LorraLor.NewMath().SetSetting(json));
     }
 }

@@ -14,7 +14,7 @@ public class Config : SingletonA<Config>
 
     Config()
     {
-        m_json = MHFileManager.ReadConfig();
+        m_json = MHFileManager.ReadGameConfig("setting");
         KeyCheck();
 
         // Read after KeyCheck so the joystick key exists; it is false if it was just added.

@@ -6,8 +6,6 @@ using System.Net.Json;
 using System.Net.NetworkInformation;
 using Ionic.Zip;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 
 public class GameSettingPage : Singleton<GameSettingPage>

@@ -320,11 +320,11 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 	/// <summary>
 	/// Each activation starts a new connectivity check loop.
 	/// </summary>
-	public void SetActive(bool bIsActive)
+	public void SetActive(bool active)
 	{
-		this.m_goCommandPostPanel.SetActive(bIsActive);
+		this.m_goCommandPostPanel.SetActive(active);
 
-        if(bIsActive)
+        if(active)
         {
             StartCoroutine(Notice_Internet_Check_Loading());
         }
@@ -963,7 +963,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 	{
 		this.UnSelectItem();
 		
-		if (this.prefabPackageItems[this.nSelectItemIndex] != null && prefabPackageItems[this.nSelectItemIndex].gameObject.activeInHierarchy)
+		if (this.nSelectItemIndex < this.prefabPackageItems.Count && prefabPackageItems[this.nSelectItemIndex].gameObject.activeInHierarchy)
 		{
             this.prefabPackageItems[this.nSelectItemIndex].SelectItem();
 		}

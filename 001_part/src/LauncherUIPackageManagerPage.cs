@@ -1,15 +1,10 @@
-using AMDaemon;
-using HttpDLLInformation;
 using Ionic.Zip;
-using M2SensorAccess;
 using Newtonsoft.Json.Linq;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.Networking;
-using UnityEngine.UI;
 
 /// <summary>
 /// Package manager page. Proc() reports the result to the caller: 0 stays here, 1 is the back
@@ -902,14 +897,14 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
             if (!LauncherUIBootPage.Instance.bIsInternet)
             {
                 LauncherUINoticePage.Instance.SetCallbackRetEnded(NoticeButtonSelect);
-                LauncherUINoticePage.Instance.SetLastState(LauncherMainScript.eGAME_STATE.PACKAGE_MANAGER);
+                LauncherUINoticePage.Instance.SetLastState(GAME_STATE.PACKAGEMANAGER);
                 LauncherUINoticePage.Instance.ErrorMessage(0);
                 yield break;
             }
             if (!ATSConfig.Instance.GetValueBool("checkPass"))
             {
                 LauncherUINoticePage.Instance.SetCallbackRetEnded(NoticeButtonSelect);
-                LauncherUINoticePage.Instance.SetLastState(LauncherMainScript.eGAME_STATE.PACKAGE_MANAGER);
+                LauncherUINoticePage.Instance.SetLastState(GAME_STATE.PACKAGEMANAGER);
                 LauncherUINoticePage.Instance.ErrorMessage(1);
                 yield break;
             }
@@ -929,7 +924,7 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
             if (!bIsCheck)
             {
                 LauncherUINoticePage.Instance.SetCallbackRetEnded(NoticeButtonSelect);
-                LauncherUINoticePage.Instance.SetLastState(LauncherMainScript.eGAME_STATE.PACKAGE_MANAGER);
+                LauncherUINoticePage.Instance.SetLastState(GAME_STATE.PACKAGEMANAGER);
                 LauncherUINoticePage.Instance.ErrorMessage(2);
                 yield break;
             }
@@ -940,7 +935,7 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
         }
 
         LauncherUINoticePage.Instance.SetCallbackRetEnded(NoticeButtonSelect);
-        LauncherUINoticePage.Instance.SetLastState(LauncherMainScript.eGAME_STATE.PACKAGE_MANAGER);
+        LauncherUINoticePage.Instance.SetLastState(GAME_STATE.PACKAGEMANAGER);
         LauncherUINoticePage.Instance.StartShow(false);
         LauncherUINoticePage.Instance.SetNoticeText(strMessage);
         LauncherUINoticePage.Instance.SetNoticeButton(1);

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.UI;
 /// <summary>
 /// Settings page; its contents are driven by GameSettingPage, while this class holds the panel,
 /// save and return state.
@@ -57,9 +56,9 @@ public class LauncherUISettingPage : Singleton<LauncherUISettingPage>
         Singleton<GameSettingPage>.Instance.StartShow();
     }
 
-    public void SetActive(bool bIsActive, GAME_STATE e = GAME_STATE.NONE)
+    public void SetActive(bool active, GAME_STATE e = GAME_STATE.NONE)
     {
-        if (bIsActive)
+        if (active)
         {
             // Registration is checked every time the page becomes visible, before the notice
             // page's return state is set.
@@ -76,7 +75,7 @@ public class LauncherUISettingPage : Singleton<LauncherUISettingPage>
             }
         }
 
-        _objSettingPanel.SetActive(bIsActive);
+        _objSettingPanel.SetActive(active);
     }
 
     public bool GetActive()

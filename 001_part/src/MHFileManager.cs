@@ -603,6 +603,19 @@ public class MHFileManager
 		}
 	}
 
+	/// <summary>
+	/// Reads the file ATSWrite writes. When there is none, an empty object.
+	/// </summary>
+	public static JsonObject LoadATS()
+	{
+		string path = (Application.platform != RuntimePlatform.Android) ? PathForDocumentsFile("Output/ats.bin") : "/storage/emulated/0/ATS/ats.bin";
+		if (!ExistsFile(path))
+		{
+			return new JsonObjectCollection();
+		}
+		return SingletonA<MHJsonParser>.Instance.parse(Read(path));
+	}
+
 	public static string GetUserInputSerialNumber()
 	{
 		try

@@ -4,7 +4,6 @@ using System.Collections;
 using System.Collections.Generic;
 
 using UnityEngine;
-using JETODM;
 using System.Net.Json;
 using Newtonsoft.Json.Linq;
 
@@ -151,9 +150,9 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
     {
         return m_serial.IsActive((int)type);
     }
-    public void SetActive(bool bFlag)
+    public void SetActive(bool active)
     {
-        m_bActive = bFlag;
+        m_bActive = active;
         if(m_bActive == false)
         {
             m_serial.CloseAll();

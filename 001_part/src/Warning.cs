@@ -33,7 +33,7 @@ public class Warning : SingletonA<Warning>
 
         // bigsmallType can still be null here, because the null branch above only reads into a
         // local variable.
-        m_json = MHFileManager.ReadSensorConfig(bigsmallType);
+        m_json = MHFileManager.ReadGameConfig(bigsmallType);
     }
 
     public void Release()
@@ -139,7 +139,7 @@ public class Warning : SingletonA<Warning>
                 if (dev.Contains("PA"))
                 {
                     m_strWarningType = "warning_24A";
-                    m_json = MHFileManager.ReadSensorConfig(m_strWarningType);
+                    m_json = MHFileManager.ReadGameConfig(m_strWarningType);
                     // The math config must get the newly loaded object. Getters in this class read
                     // m_json, so both stay in sync.
                     Singleton<NewMath>.Instance.SetMathConfig(m_json);
@@ -150,7 +150,7 @@ public class Warning : SingletonA<Warning>
                 else
                 {
                     m_strWarningType = "warning_24";
-                    m_json = MHFileManager.ReadSensorConfig(m_strWarningType);
+                    m_json = MHFileManager.ReadGameConfig(m_strWarningType);
                     Singleton<NewMath>.Instance.SetMathConfig(m_json);
                     SingletonA<Config>.Instance.SetObjectValue("subtype", "N");
                     SingletonA<Config>.Instance.Save();
@@ -165,7 +165,7 @@ public class Warning : SingletonA<Warning>
             {
                 bIs27TCheck = true;
                 m_strWarningType = "warning_27";
-                m_json = MHFileManager.ReadSensorConfig(m_strWarningType);
+                m_json = MHFileManager.ReadGameConfig(m_strWarningType);
                 Singleton<NewMath>.Instance.SetMathConfig(m_json);
                 // This branch stores subtype as the number 0, whereas the 24-inch branches store
                 // the strings "A" and "N".
@@ -180,7 +180,7 @@ public class Warning : SingletonA<Warning>
             {
                 bIs32TCheck = true;
                 m_strWarningType = "warning_32A";
-                m_json = MHFileManager.ReadSensorConfig(m_strWarningType);
+                m_json = MHFileManager.ReadGameConfig(m_strWarningType);
                 Singleton<NewMath>.Instance.SetMathConfig(m_json);
                 SingletonA<Config>.Instance.SetObjectValue("subtype", 0);
                 SingletonA<Config>.Instance.Save();

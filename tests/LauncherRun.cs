@@ -1,0 +1,62 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// Starts the launcher as the host does: a fresh run folder standing for drive C:, NewMath.dll and
+/// SmtDB.dll where the installed launcher finds them, Launcher.scene and 001_part/Resources.
+/// </summary>
+static class LauncherRun
+{
+    public static readonly string Repo = FindRepo();
+
+    public static string Start(float seconds = 4)
+    {
+        string run = Path.Combine(Path.GetTempPath(), "launcher-test-" + Guid.NewGuid().ToString("N"));
+        string launcher = Path.Combine(run, "C:", "FentaDor", "Fentador", "Launcher");
+        string dlls = Path.Combine(launcher, "Output", "Sensor_dll");
+        Directory.CreateDirectory(dlls);
+        foreach (string dll in new[] { "NewMath.dll", "SmtDB.dll" })
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(dlls, dll));
+        // The fixed paths spell the install folder three ways, as start.sh lays them out.
+        Process.Start("ln", "-s FentaDor \"" + Path.Combine(run, "C:", "Fentador") + "\"").WaitForExit();
+        Process.Start("ln", "-s Fentador \"" + Path.Combine(run, "C:", "FentaDor", "FentaDor") + "\"").WaitForExit();
+        Directory.SetCurrentDirectory(run);
+        Application.dataPath = run + "/C:/FentaDor/Fentador/Launcher/Launcher/Launcher_Data";
+        EngineHost.Reset();
+        EngineHost.LoadScene(Path.Combine(Repo, "stubs", "UnityEngine", "Launcher.scene"), Path.Combine(Repo, "001_part", "Resources"));
+        EngineHost.RunSeconds(seconds);
+        return run;
+    }
+
+    /// <summary>A try behind the licence gate begins at the boot page, as CoProc does for a registered product.</summary>
+    public static void BeginBehindGate()
+    {
+        Singleton<LauncherUIProductPage>.Instance.Close();
+        LauncherMainScript.eGAME_STATE = GAME_STATE.BOOT;
+        Singleton<LauncherUIBootPage>.Instance.StartShow();
+    }
+
+    public static void Sensor(string line) { Singleton<MHSerialInterface>.Instance.OnRecv(line, (int)ENUM_SERIAL_TYPE.SENSOR); }
+
+    public static void Keypad(params string[] keys)
+    {
+        foreach (string key in keys)
+        {
+            Singleton<MHSerialInterface>.Instance.OnRecv("{" + key + "}", (int)ENUM_SERIAL_TYPE.KEYPAD);
+            EngineHost.RunSeconds(0.2f);
+        }
+    }
+
+    static string FindRepo()
+    {
+        string dir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(dir, "Launcher.sln")))
+            dir = Path.GetDirectoryName(dir.TrimEnd('/'));
+        return dir;
+    }
+}
