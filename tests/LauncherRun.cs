@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -14,7 +15,8 @@ static class LauncherRun
 {
     public static readonly string Repo = FindRepo();
 
-    public static string Start(float seconds = 4)
+    /// <summary>board: the sensor board reports its device, as a connected board does.</summary>
+    public static string Start(float seconds = 4, bool board = true)
     {
         string run = Path.Combine(Path.GetTempPath(), "launcher-test-" + Guid.NewGuid().ToString("N"));
         string launcher = Path.Combine(run, "C:", "FentaDor", "Fentador", "Launcher");
@@ -28,7 +30,13 @@ static class LauncherRun
         Directory.SetCurrentDirectory(run);
         Application.dataPath = run + "/C:/FentaDor/Fentador/Launcher/Launcher/Launcher_Data";
         EngineHost.Reset();
+        // A fresh process: the SingletonA objects (Config, Warning, ATSConfig...) are made anew.
+        foreach (Type type in typeof(LauncherMainScript).Assembly.GetTypes())
+            if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(SingletonA<>))
+                type.BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         EngineHost.LoadScene(Path.Combine(Repo, "stubs", "UnityEngine", "Launcher.scene"), Path.Combine(Repo, "001_part", "Resources"));
+        EngineHost.Step();
+        if (board) Sensor("{\"DEV\":424}");
         EngineHost.RunSeconds(seconds);
         return run;
     }

@@ -112,7 +112,7 @@ public class Config : SingletonA<Config>
     public void Reset()
     {
         //setting 초기화하면서 사이클 파일도 같이 삭제하기
-        string[] con = System.IO.Directory.GetFiles("C:/GunPower/GunPower/Launcher/Output/");
+        string[] con = System.IO.Directory.GetFiles(MHFileManager.PathForDocumentsFile("Output/"));
         for (int i = 0; i < con.Length; i++)
         {
             if (!con[i].Contains(".bin") && !con[i].Contains(".txt"))

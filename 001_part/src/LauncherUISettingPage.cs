@@ -18,6 +18,12 @@ public class LauncherUISettingPage : Singleton<LauncherUISettingPage>
     {
         _objSettingPanel = GameObject.Find("Setting Panel");
         _objSettingPanel.transform.localPosition = Vector3.zero;
+        // The three highlights SelectButton indexes; index 2 is the save button's.
+        _objSelects = new GameObject[3];
+        for (int i = 0; i < _objSelects.Length; i++)
+        {
+            _objSelects[i] = _objSettingPanel.transform.Find("Select " + i).gameObject;
+        }
 
         Singleton<GameSettingPage>.Instance.StartA();
     }

@@ -88,6 +88,7 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
         StartCoroutine(CoProcKeypad());
         StartCoroutine(CoProcError());
         StartCoroutine(CoProcJson());
+        StartCoroutine(SensorBoard_Disconnect_Check());
     }
     
     public void Release()

@@ -22,14 +22,14 @@ using UnityEngine.Networking;
 
 /// <summary>
 /// The content packages: the installed ones (folders beside the launcher, listed with title,
-/// version, bookmark and last run in Output/package) for the main menu, the package server's
+/// version, bookmark and last run in Output/package.bin) for the main menu, the package server's
 /// list for the package manager page, installs, updates and removals shown on the update page,
 /// and running a package's exe.
 /// </summary>
 public class PackageManager : Singleton<PackageManager>
 {
     private const string strServerUrl = "https://notice.example/package/";
-    private const string strSaveFile = "Output/package";
+    private const string strSaveFile = "Output/package.bin";
 
     /// <summary>
     /// The package manager page's rows: the server's packages, then installed ones it does not
@@ -100,8 +100,8 @@ public class PackageManager : Singleton<PackageManager>
     }
 
     /// <summary>
-    /// Downloads and installs the installed packages whose server version differs (when
-    /// bIsDownload), for those checkpackage names once the product is registered. From the main
+    /// Downloads and installs the packages checkpackage names whose server version differs from
+    /// the installed one or that are not installed (when bIsDownload). From the main
     /// menu (bIsCommandPost) it runs behind the menu's check image and shows the update page only
     /// when there is something to download; from the settings the update page shows throughout.
     /// </summary>
@@ -131,7 +131,7 @@ public class PackageManager : Singleton<PackageManager>
             foreach (PackageInstallInformation server in listServerPackage)
             {
                 PackageInformation installed = FindPackage(server.name);
-                if (installed != null && installed.version != server.version && IsCheckPackage(server.name) && SingletonA<ATSConfig>.Instance.GetValueBool("checkPass"))
+                if ((installed == null || installed.version != server.version) && IsCheckPackage(server.name))
                 {
                     updates.Add(server);
                 }
@@ -441,7 +441,7 @@ public class PackageManager : Singleton<PackageManager>
     }
 
     /// <summary>
-    /// The installed packages from Output/package, less those whose folder is gone.
+    /// The installed packages from Output/package.bin, less those whose folder is gone.
     /// </summary>
     private void LoadPackageList()
     {

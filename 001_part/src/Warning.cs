@@ -26,13 +26,9 @@ public class Warning : SingletonA<Warning>
     {
         // The config key "warningtype" names the sensor settings file to read.
         string bigsmallType = SingletonA<Config>.Instance.GetValueString("warningtype");
-        if (bigsmallType == null)
-        {
-            int type = SingletonA<Config>.Instance.GetValueInt("type");
-        }
+        // The screen type picks the sensor settings that CheckSensorData switches to.
+        type = SingletonA<Config>.Instance.GetValueInt("type");
 
-        // bigsmallType can still be null here, because the null branch above only reads into a
-        // local variable.
         m_json = MHFileManager.ReadGameConfig(bigsmallType);
     }
 
