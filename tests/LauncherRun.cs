@@ -15,15 +15,16 @@ static class LauncherRun
 {
     public static readonly string Repo = FindRepo();
 
-    /// <summary>board: the sensor board reports its device, as a connected board does.</summary>
-    public static string Start(float seconds = 4, bool board = true)
+    /// <summary>board: the sensor board reports its device, as a connected board does;
+    /// dlls: the two DLLs are in place; else the launcher downloads them.</summary>
+    public static string Start(float seconds = 4, bool board = true, bool dlls = true)
     {
         string run = Path.Combine(Path.GetTempPath(), "launcher-test-" + Guid.NewGuid().ToString("N"));
         string launcher = Path.Combine(run, "C:", "FentaDor", "Fentador", "Launcher");
-        string dlls = Path.Combine(launcher, "Output", "Sensor_dll");
-        Directory.CreateDirectory(dlls);
-        foreach (string dll in new[] { "NewMath.dll", "SmtDB.dll" })
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(dlls, dll));
+        string sensorDll = Path.Combine(launcher, "Output", "Sensor_dll");
+        Directory.CreateDirectory(sensorDll);
+        foreach (string dll in dlls ? new[] { "NewMath.dll", "SmtDB.dll" } : new string[0])
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(sensorDll, dll));
         // The fixed paths spell the install folder three ways, as start.sh lays them out.
         Process.Start("ln", "-s FentaDor \"" + Path.Combine(run, "C:", "Fentador") + "\"").WaitForExit();
         Process.Start("ln", "-s Fentador \"" + Path.Combine(run, "C:", "FentaDor", "FentaDor") + "\"").WaitForExit();

@@ -29,6 +29,9 @@ public sealed class WebStandin : IDisposable
                 zip.AddEntry(name + ".exe", exe);
                 zip.Save(Path.Combine(Www, "package", name + ".zip"));
             }
+        Directory.CreateDirectory(Path.Combine(Www, "smt", "newmath_dll"));
+        foreach (string dll in new[] { "NewMath.dll", "SmtDB.dll" })
+            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(Www, "smt", "newmath_dll", dll), true);
         var listener = new TcpListener(IPAddress.Loopback, 0);
         listener.Start();
         int port = ((IPEndPoint)listener.LocalEndpoint).Port;
@@ -55,6 +58,14 @@ public sealed class WebStandin : IDisposable
 public class PackageTests : IClassFixture<WebStandin>
 {
     static string Screen => EngineHost.ScreenText();
+
+    [Fact]
+    public void FreshInstallDownloadsNewMathAndLoadsIt()
+    {
+        LauncherRun.Start(dlls: false);
+        Assert.True(File.Exists("C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/SmtDB.dll"));
+        Assert.True(Singleton<NewMath>.Instance.isNewmathRun);
+    }
 
     /// <summary>Behind the licence gate: the main menu, as the warning page's agree opens it.</summary>
     static void MainMenu()
