@@ -131,7 +131,7 @@ public class PackageManager : Singleton<PackageManager>
             foreach (PackageInstallInformation server in listServerPackage)
             {
                 PackageInformation installed = FindPackage(server.name);
-                if ((installed == null || installed.version != server.version) && IsCheckPackage(server.name))
+                if ((installed == null || installed.version != server.version) && IsListed("checkpackage", server.name))
                 {
                     updates.Add(server);
                 }
@@ -223,22 +223,12 @@ public class PackageManager : Singleton<PackageManager>
         updatePage.SetFactoryResetText();
         yield return null;
 
-        JArray basepackage = JObject.Parse(SingletonA<ATSConfig>.Instance.m_json.ToString())["basepackage"] as JArray;
         foreach (PackageInformation info in listPackageInformation.ToArray())
         {
-            bool bIsBase = false;
-            for (int i = 0; i < basepackage.Count; i++)
-            {
-                if (info.name.Equals(basepackage[i]["name"].ToString()))
-                {
-                    bIsBase = true;
-                }
-            }
-            if (bIsBase)
+            if (IsListed("basepackage", info.name))
             {
                 info.bookmark = false;
                 info.recent = 0;
-                SavePackageList();
             }
             else
             {
@@ -246,6 +236,7 @@ public class PackageManager : Singleton<PackageManager>
             }
             yield return null;
         }
+        SavePackageList();
 
         updatePage.DelayClose(true);
         yield return SortPackageList(nSort);
@@ -290,7 +281,7 @@ public class PackageManager : Singleton<PackageManager>
     public void RunItem(string name)
     {
         LauncherUICommandPost commandPost = Singleton<LauncherUICommandPost>.Instance;
-        if (!IsCheckPackage(name))
+        if (!IsListed("checkpackage", name))
         {
             commandPost.SetRunErrorNotice();
             return;
@@ -464,12 +455,13 @@ public class PackageManager : Singleton<PackageManager>
         return listPackageInformation.Find(p => p.name == name);
     }
 
-    private bool IsCheckPackage(string name)
+    /// <summary>True when ATSConfig's list under key (checkpackage, basepackage) has an entry named name.</summary>
+    private bool IsListed(string key, string name)
     {
-        JArray checkpackage = JObject.Parse(SingletonA<ATSConfig>.Instance.m_json.ToString())["checkpackage"] as JArray;
-        for (int i = 0; i < checkpackage.Count; i++)
+        JArray list = JObject.Parse(SingletonA<ATSConfig>.Instance.m_json.ToString())[key] as JArray;
+        for (int i = 0; i < list.Count; i++)
         {
-            if (name.Equals(checkpackage[i]["name"].ToString()))
+            if (name.Equals(list[i]["name"].ToString()))
             {
                 return true;
             }
