@@ -1,15 +1,16 @@
 #!/usr/bin/env bash
-# Starts the launcher under its host (examples/LauncherHost): builds the host and the content
-# package stand-in, starts the web stand-in (stubs/www served by python3 -m http.server on a free
-# port, WEB_STANDIN exported), lays out the run folder run/ as the installed launcher's drive C:
-# and runs the host there under Mono. The host's commands come from standard input (key NAME,
-# touch X Y, sensor LINE, keypad LINE, screen, wait SECONDS, begin, quit); see
-# examples/LauncherHost/Program.cs. OFFLINE=1 ./start.sh runs without the web stand-in.
+# Starts the launcher under its host (examples/LauncherHost): builds the host, NewMath.dll with
+# SmtDB.dll and the content package stand-in, starts the web stand-in (stubs/www served by
+# python3 -m http.server on a free port, WEB_STANDIN exported), lays out the run folder run/ as
+# the installed launcher's drive C: and runs the host there under Mono. The host's commands come
+# from standard input (key NAME, touch X Y, sensor LINE, keypad LINE, screen, wait SECONDS, begin,
+# quit); see examples/LauncherHost/Program.cs. OFFLINE=1 ./start.sh runs without the web stand-in.
 set -e
 ROOT="$(cd "$(dirname "$0")" && pwd)"
 cd "$ROOT"
 
 dotnet build examples/LauncherHost -nologo -v q >&2
+dotnet build 002_LorraLor -nologo -v q >&2
 dotnet build stubs/ContentPackage -nologo -v q >&2
 
 # The package server's zips: the content package stand-in named after each listed package.
@@ -25,8 +26,8 @@ mkdir -p stubs/www/smt/newmath_dll
 cp 002_LorraLor/bin/Debug/net48/NewMath.dll 002_LorraLor/bin/Debug/net48/SmtDB.dll stubs/www/smt/newmath_dll/
 
 mkdir -p run/C:/FentaDor/Fentador/Launcher/Output/Sensor_dll
-# The drive the fixed paths name is case-insensitive (MHLogManager writes C:\Fentador\Fentador\...,
-# the serial number is read from C:\FentaDor\FentaDor\...): the same folders under those spellings.
+# The launcher's fixed paths spell the install folders in more than one case, which the installed
+# launcher's drive does not tell apart: the other spellings are links to the same folders.
 [ -e "run/C:/Fentador" ] || ln -s FentaDor "run/C:/Fentador"
 [ -e "run/C:/FentaDor/FentaDor" ] || ln -s Fentador "run/C:/FentaDor/FentaDor"
 
@@ -42,5 +43,5 @@ else
 fi
 
 cd run
-MONO_IOMAP=all mono "$ROOT/examples/LauncherHost/bin/Debug/net48/LauncherHost.exe" \
+mono "$ROOT/examples/LauncherHost/bin/Debug/net48/LauncherHost.exe" \
     "$ROOT/stubs/UnityEngine/Launcher.scene" "$ROOT/001_part/Resources"

@@ -1,5 +1,8 @@
 using System.IO;
 using System.Linq;
+using System.Net.Json;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -17,6 +20,21 @@ public class JoinTests
         Assert.Equal("A", Config.Instance.GetValueString("subtype"));
         Warning.Instance.CheckSensorData("SMT-N");
         Assert.Equal("A", Config.Instance.GetValueString("subtype"));
+    }
+
+    [Fact]
+    public void CheckCopyDeviceKeepsZeroingAloneInBothListsAndTurnsTheJoystickOff()
+    {
+        LauncherRun.Start(0.2f);
+        foreach (string list in new[] { "basepackage", "checkpackage" })
+            ((JsonArrayCollection)SingletonA<MHJsonParser>.Instance.GetJsonObject(ATSConfig.Instance.m_json, list))
+                .Add(new JsonObjectCollection { new JsonStringValue("name", "TARGETRUSH") });
+        Config.Instance.CheckUsingJoystick(true);
+        ATSConfig.Instance.CheckCopyDevice();
+        JObject saved = JObject.Parse(MHFileManager.LoadATS().ToString());
+        Assert.Equal("[{\"name\":\"ZEROING\"}]", saved["basepackage"].ToString(Formatting.None));
+        Assert.Equal("[{\"name\":\"ZEROING\"}]", saved["checkpackage"].ToString(Formatting.None));
+        Assert.False(Config.Instance.GetValueBool("joystick"));
     }
 
     [Fact]

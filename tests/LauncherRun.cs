@@ -16,18 +16,22 @@ static class LauncherRun
     public static readonly string Repo = FindRepo();
 
     /// <summary>board: the sensor board reports its device, as a connected board does;
-    /// dlls: the two DLLs are in place; else the launcher downloads them.</summary>
-    public static string Start(float seconds = 4, bool board = true, bool dlls = true)
+    /// dlls: the two DLLs are in place; else the launcher downloads them. again: the run folder of
+    /// an earlier start, started anew.</summary>
+    public static string Start(float seconds = 4, bool board = true, bool dlls = true, string again = null)
     {
-        string run = Path.Combine(Path.GetTempPath(), "launcher-test-" + Guid.NewGuid().ToString("N"));
+        string run = again ?? Path.Combine(Path.GetTempPath(), "launcher-test-" + Guid.NewGuid().ToString("N"));
         string launcher = Path.Combine(run, "C:", "FentaDor", "Fentador", "Launcher");
         string sensorDll = Path.Combine(launcher, "Output", "Sensor_dll");
-        Directory.CreateDirectory(sensorDll);
-        foreach (string dll in dlls ? new[] { "NewMath.dll", "SmtDB.dll" } : new string[0])
-            File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(sensorDll, dll));
-        // The fixed paths spell the install folder three ways, as start.sh lays them out.
-        Process.Start("ln", "-s FentaDor \"" + Path.Combine(run, "C:", "Fentador") + "\"").WaitForExit();
-        Process.Start("ln", "-s Fentador \"" + Path.Combine(run, "C:", "FentaDor", "FentaDor") + "\"").WaitForExit();
+        if (again == null)
+        {
+            Directory.CreateDirectory(sensorDll);
+            foreach (string dll in dlls ? new[] { "NewMath.dll", "SmtDB.dll" } : new string[0])
+                File.Copy(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dll), Path.Combine(sensorDll, dll));
+            // The fixed paths spell the install folder three ways, as start.sh lays them out.
+            Process.Start("ln", "-s FentaDor \"" + Path.Combine(run, "C:", "Fentador") + "\"").WaitForExit();
+            Process.Start("ln", "-s Fentador \"" + Path.Combine(run, "C:", "FentaDor", "FentaDor") + "\"").WaitForExit();
+        }
         Directory.SetCurrentDirectory(run);
         Application.dataPath = run + "/C:/FentaDor/Fentador/Launcher/Launcher/Launcher_Data";
         EngineHost.Reset();

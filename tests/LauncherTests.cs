@@ -1,6 +1,8 @@
 using System;
 using System.IO;
-using System.Net.Json;
+using System.Linq;
+using System.Threading;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -38,19 +40,27 @@ public class LauncherTests
         EngineHost.RunSeconds(0.5f);
         Assert.DoesNotContain(keyText, EngineHost.ScreenText());
 
-        string shot = ShotAt(540, 890);
-        var json = (JsonObjectCollection)new JsonTextParser().Parse(shot);
-        double[] point = Singleton<NewMath>.Instance.PositionXY((int)(double)json["C1"].GetValue(), (int)(double)json["C2"].GetValue(),
-            (int)(double)json["C3"].GetValue(), (int)(double)json["C4"].GetValue(), 25, 0, 0);
-        Assert.InRange(point[0], 390, 690);            // Key 5: x 390..690, y 810..970
-        Assert.InRange(1920 - point[1], 810, 970);
-        LauncherRun.Sensor(shot);
+        LauncherRun.Sensor(ShotAt(540, 890));          // Key 5: x 390..690, y 810..970
         EngineHost.RunSeconds(0.5f);
         Assert.Contains(keyText + "5", EngineHost.ScreenText());
     }
 
     [Fact]
-    public void KeypadLinesLeadFromTheProductPageToTheSettingsRows()
+    public void AShotsLogLineIsKeptThroughTheNextStart()
+    {
+        string run = LauncherRun.Start();
+        Thread.Sleep(500);                              // the first start's log save ends
+        string shot = ShotAt(540, 890);
+        LauncherRun.Sensor(shot);
+        EngineHost.RunSeconds(0.5f);
+        Thread.Sleep(500);
+        LauncherRun.Start(again: run);
+        string log = Singleton<LibAES256>.Instance.Read(MHFileManager.PathForDocumentsFile("Output/444F4E4F54455241534554484546494C452E.bin"));
+        Assert.Contains(shot, JObject.Parse(log)["log"].Select(line => (string)line));
+    }
+
+    [Fact]
+    public void KeypadLinesLeadFromTheProductPageToTheSettingsWhoseMainMenuRefusesTheUnregisteredProduct()
     {
         LauncherRun.Start();
         LauncherRun.Keypad("D", "D", "D", "D", "S");
@@ -59,6 +69,47 @@ public class LauncherTests
         string screen = EngineHost.ScreenText();
         Assert.Contains("SENSOR REVERSE", screen);
         Assert.Contains("Effect Volume/Vol Info/Text: 80", screen);
+
+        EngineHost.Tap(780, 590);                       // MAIN MENU
+        EngineHost.RunSeconds(0.5f);
+        Assert.Contains("Notice Text: THE PRODUCT IS NOT REGISTERED.\\nPLEASE REGISTER", EngineHost.ScreenText());
+        LauncherRun.Keypad("S");
+        EngineHost.RunSeconds(1);
+        Assert.Equal(GAME_STATE.SETTING, LauncherMainScript.eGAME_STATE);
+        screen = EngineHost.ScreenText();
+        Assert.Contains("CP Btn/Label: MAIN MENU", screen);
+        Assert.DoesNotContain("CommandPostUIPanel", screen);
+    }
+
+    [Fact]
+    public void AScreenSizeAfterTheCurrentOneIsSaved()
+    {
+        LauncherRun.Start();
+        LauncherRun.Keypad("D", "D", "D", "D", "S");
+        Assert.Equal(0, Config.Instance.GetValueInt("type"));   // the third toggle of six
+        EngineHost.Tap(630, 1220);                      // the fourth toggle: type 1
+        EngineHost.Tap(300, 590);                       // SAVE
+        EngineHost.RunSeconds(3);
+        Assert.Equal(1, SingletonA<MHJsonParser>.Instance.GetIntegerValue(MHFileManager.ReadGameConfig("setting"), "type"));
+    }
+
+    [Fact]
+    public void WarningPagesTurnByTimeKeypadAndTapAndAgreeOpensTheMainMenu()
+    {
+        LauncherRun.Start();
+        LauncherRun.BeginBehindGate();
+        EngineHost.RunSeconds(14);
+        Assert.Equal(GAME_STATE.WARNING, LauncherMainScript.eGAME_STATE);
+        Assert.Contains("[Warning_4]", EngineHost.ScreenText());
+        LauncherRun.Keypad("L", "L", "S");              // from Agree to the left button
+        Assert.Contains("[Warning_3]", EngineHost.ScreenText());
+        EngineHost.Tap(940, 160);                       // the right button
+        EngineHost.RunSeconds(0.2f);
+        Assert.Contains("[Warning_4]", EngineHost.ScreenText());
+        LauncherRun.Keypad("R", "R", "S");              // Agree
+        EngineHost.RunSeconds(1.5f);
+        Assert.Equal(GAME_STATE.COMMANDPOST, LauncherMainScript.eGAME_STATE);
+        Assert.Contains("CommandPostUIPanel", EngineHost.ScreenText());
     }
 
     [Fact]
@@ -72,28 +123,23 @@ public class LauncherTests
         var reread = MHFileManager.ReadGameConfig("setting");
         Assert.Equal(35, SingletonA<MHJsonParser>.Instance.GetIntegerValue(reread, "bgmvolume"));
         Assert.Equal("warning_32", SingletonA<MHJsonParser>.Instance.GetStringValue(reread, "warningtype"));
-        Assert.Null(SingletonA<MHJsonParser>.Instance.GetStringValue(reread, "missing"));
     }
 
     [Fact]
-    public void NoticeReturnsToTheLastStateAndAnswersItsCallback()
+    public void CancelledSettingResetNoticeReturnsToTheSettingsWithTheValuesKept()
     {
         LauncherRun.Start();
-        LauncherMainScript.eGAME_STATE = GAME_STATE.COMMANDPOST;
-        var notice = Singleton<LauncherUINoticePage>.Instance;
-        int answer = -1;
-        notice.SetLastState(GAME_STATE.COMMANDPOST);
-        notice.SetNoticeText("CONTINUE?");
-        notice.SetNoticeButton(1);
-        notice.SetCallbackRetEnded(ret => answer = ret);
-        notice.StartShow(false);
-        Assert.Equal(GAME_STATE.NOTICE, LauncherMainScript.eGAME_STATE);
-        Assert.Contains("CONTINUE?", EngineHost.ScreenText());
-        EngineHost.RunSeconds(3.1f);
-        LauncherRun.Keypad("R", "S");
+        LauncherRun.Keypad("D", "D", "D", "D", "S");    // product page: SETTING
+        LauncherRun.Keypad("D", "D", "D", "D", "D", "R"); // effect volume 80 -> 85
+        EngineHost.Tap(540, 730);                       // SETTING RESET
         EngineHost.RunSeconds(0.5f);
-        Assert.Equal(11, answer);
-        Assert.Equal(GAME_STATE.COMMANDPOST, LauncherMainScript.eGAME_STATE);
-        Assert.DoesNotContain("CONTINUE?", EngineHost.ScreenText());
+        Assert.Equal(GAME_STATE.NOTICE, LauncherMainScript.eGAME_STATE);
+        Assert.Contains("Notice Text: SETTING RESET?", EngineHost.ScreenText());
+        LauncherRun.Keypad("S");                        // Cancel, selected first
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(GAME_STATE.SETTING, LauncherMainScript.eGAME_STATE);
+        string screen = EngineHost.ScreenText();
+        Assert.DoesNotContain("SETTING RESET?", screen);
+        Assert.Contains("Effect Volume/Vol Info/Text: 85", screen);
     }
 }

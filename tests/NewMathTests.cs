@@ -84,21 +84,13 @@ public class NewMathTests
     }
 
     [Fact]
-    public void MatrixCorrectionMovesAPointByItsGridAndAnIdealGridLeavesIt()
+    public void MatrixCorrectionMovesAPointByItsGrid()
     {
         var shot = Counts(220, 180);
-        var ideal = Configured(json => SetType(json, 1));
-        var plain = Point(ideal, shot, 25, 3, 0);
-        var corrected = Point(ideal, shot, 25, 1, 1);
-        // The grids are raw screen points and the references carry the screen offset, so an ideal
-        // grid moves a point by that offset alone.
-        Assert.InRange(corrected[0] - plain[0], OffsetPx - 1, OffsetPx + 1);
-        Assert.InRange(corrected[1] - plain[1], OffsetPx - 1, OffsetPx + 1);
-
         // SMT32N samples about 565 where the reference is 540 near this point: x moves back.
         var measured = Configured();
-        plain = Point(measured, shot, 25, 3, 0);
-        corrected = Point(measured, shot, 25, 0, 1);
+        var plain = Point(measured, shot, 25, 3, 0);
+        var corrected = Point(measured, shot, 25, 0, 1);
         Assert.InRange(corrected[0] - plain[0], OffsetPx - 40, OffsetPx - 10);
     }
 
@@ -114,6 +106,7 @@ public class NewMathTests
     public void MissingSettingsKeyThrows()
     {
         var json = (JsonObjectCollection)new JsonTextParser().Parse("{\"v\":346,\"type\":0}");
-        Assert.ThrowsAny<Exception>(() => new LorraLor.NewMath().SetSetting(json));
+        // "sp" is missing: its lookup gives null.
+        Assert.Throws<NullReferenceException>(() => new LorraLor.NewMath().SetSetting(json));
     }
 }

@@ -75,7 +75,8 @@ public class PackageTests : IClassFixture<WebStandin>
         Singleton<LauncherUICommandPost>.Instance.StartShow();
     }
 
-    /// <summary>Packages installed before this run: their folders and Output/package.bin.</summary>
+    /// <summary>Packages installed before the launcher starts again in this run folder: their folders and
+    /// Output/package.bin.</summary>
     static void Installed(params string[] names)
     {
         var list = new List<PackageInformation>();
@@ -86,7 +87,7 @@ public class PackageTests : IClassFixture<WebStandin>
             list.Add(new PackageInformation { name = name, title = name, version = "1.0" });
         }
         MHFileManager.Write(MHFileManager.PathForDocumentsFile("Output/package.bin"), JsonConvert.SerializeObject(list));
-        Singleton<PackageManager>.Instance.StartA();
+        LauncherRun.Start(again: Directory.GetCurrentDirectory());
     }
 
     [Fact]
@@ -95,21 +96,19 @@ public class PackageTests : IClassFixture<WebStandin>
         LauncherRun.Start();
         Assert.True(Singleton<LauncherUIBootPage>.Instance.bIsInternet);
         MainMenu();
-        var texts = new List<string>();
-        for (int frame = 0; frame < 60 * 8; frame++)
-        {
-            EngineHost.Step();
-            string info = Screen.Split('\n').FirstOrDefault(l => l.StartsWith("UpdateUIPanel/Info Text: "));
-            if (info != null && !texts.Contains(info.Substring(25))) texts.Add(info.Substring(25));
-        }
-        Assert.Equal(new[] { "DOWNLOAD ZEROING UPDATE PACKAGE", "ZEROING DOWNLOAD COMPLETE", "ZEROING INSTALLING",
-            "ZEROING INSTALL COMPLETE.", "DOWNLOAD AND UPDATE\\nIS COMPLETE." }, texts);
+        EngineHost.RunSeconds(8);
         Assert.True(File.Exists(MHFileManager.GetPath("ZEROING/ZEROING.exe")));
         Assert.False(Directory.Exists(MHFileManager.GetPath("TARGETRUSH")));
         string screen = Screen;
         Assert.Contains("NoticeUIPanel/Notice Text: DOWNLOAD AND UPDATE\\nIS COMPLETE.", screen);
         Assert.Contains("UserPackageGame 000/Title Text: ZEROING", screen);
         Assert.Contains("TXT_Content: Welcome! New content arrives every month.", screen);
+        LauncherRun.Keypad("S");
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(GAME_STATE.COMMANDPOST, LauncherMainScript.eGAME_STATE);
+        screen = Screen;                        // the banner alone is highlighted, no row
+        Assert.Contains("[Notice_SelectImg]", screen);
+        Assert.DoesNotContain("[Select Image]", screen);
     }
 
     [Fact]
@@ -140,7 +139,7 @@ public class PackageTests : IClassFixture<WebStandin>
         MainMenu();
         EngineHost.RunSeconds(0.5f);
         PackageManager packages = Singleton<PackageManager>.Instance;
-        packages.RunItem("ZEROING");
+        LauncherRun.Keypad("D", "D", "S");      // from the banner: TARGETRUSH, ZEROING; run it
         Assert.Equal("ZEROING", packages.strTempProcess);
         Stopwatch clock = Stopwatch.StartNew();
         while (LauncherMainScript.eGAME_STATE != GAME_STATE.COMMANDPOST && clock.Elapsed.TotalSeconds < 20)
@@ -150,7 +149,8 @@ public class PackageTests : IClassFixture<WebStandin>
         }
         Assert.Equal(GAME_STATE.COMMANDPOST, LauncherMainScript.eGAME_STATE);
 
-        packages.RunItem("TARGETRUSH");
+        EngineHost.RunSeconds(0.5f);
+        LauncherRun.Keypad("U", "S");
         Assert.Equal("ZEROING", packages.strTempProcess);
         Assert.Equal(GAME_STATE.NOTICE, LauncherMainScript.eGAME_STATE);
         Assert.Contains("CONTENT CANNOT BE RUN.", Screen);

@@ -229,7 +229,7 @@ public class ATSConfig : SingletonA<ATSConfig>
         for (int i = (basejsonArr.Count - 1); i >= 0; i--)
         {
             bool match = false;
-            string temstr = basejsonArr[i].ToString();
+            string temstr = (basejsonArr[i] as JObject)["name"].ToString();
             for (int j = (nameList.Length - 1); j >= 0; j--)
             {
                 string itemValue = nameList[j];

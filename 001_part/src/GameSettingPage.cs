@@ -827,7 +827,14 @@ public class GameSettingPage : Singleton<GameSettingPage>
 			}
 			break;
 		case 13:
-			Singleton<LauncherUISettingPage>.Instance.SetProc(1);
+			if (ATSConfig.Instance.GetValueBool("checkPass"))
+			{
+				Singleton<LauncherUISettingPage>.Instance.SetProc(1);
+			}
+			else
+			{
+				this.ProductCheck();
+			}
 			break;
 		default:
 			break;
@@ -978,6 +985,20 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		this.SetConfig();
 		Singleton<LauncherUINoticePage>.Instance.Close();
 		Singleton<LauncherUISettingPage>.Instance.SetActive(true, GAME_STATE.NONE);
+	}
+
+	/// <summary>
+	/// An unregistered product does not reach the main menu: the one-button notice returns to
+	/// this page.
+	/// </summary>
+	private void ProductCheck()
+	{
+		this.nAsk = -1;
+		Singleton<LauncherUINoticePage>.Instance.SetCallbackRetEnded(new LauncherUINoticePage.OnCallbackRet(this.NoticeButtonSelect));
+		Singleton<LauncherUINoticePage>.Instance.StartShow(false);
+		Singleton<LauncherUINoticePage>.Instance.SetNoticeText(this.strProductCheck);
+		Singleton<LauncherUINoticePage>.Instance.SetNoticeButton(0);
+		Singleton<LauncherUISettingPage>.Instance.SetActive(false, GAME_STATE.NONE);
 	}
 
 	private void FactoryReset()

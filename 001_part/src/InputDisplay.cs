@@ -1,5 +1,6 @@
 using System.Collections;
 using UnityEngine;
+using UnityEngine.UI;
 
 /// <summary>
 /// Marks shots by placing Bullet prefab instances under the InputDisplay object.

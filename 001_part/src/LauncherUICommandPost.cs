@@ -956,8 +956,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 	}
 	#region UI 선택 및 탭 변경
 	/// <summary>
-	/// Only an active row is highlighted. nSelectItemIndex must be within the row list, or the
-	/// indexer throws.
+	/// Only an active row is highlighted; an index past the row list highlights none.
 	/// </summary>
 	private void SelectItem()
 	{

@@ -1,4 +1,5 @@
 using UnityEngine;
+using UnityEngine.UI;
 /// <summary>
 /// Settings page; its contents are driven by GameSettingPage, while this class holds the panel,
 /// save and return state.

@@ -14,7 +14,7 @@ public class MHLogManager
 	/// </summary>
 	private static JObject jObject;
 	private static Thread thread = null;
-	private static string strPath = "C:\\Fentador\\Fentador\\Launcher\\Output\\";
+	private static string strPath = "C:/Fentador/Fentador/Launcher/Output/";
 
 
 	public static void BackgroundSave()

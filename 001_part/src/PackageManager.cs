@@ -56,6 +56,9 @@ public class PackageManager : Singleton<PackageManager>
 
     // The last sort asked for; the main menu starts on its favourites tab.
     private int nSort = 1;
+    // Set after the main menu's update installed something: the banner takes the focus once the
+    // install check that follows has re-sorted the rows.
+    private bool bIsFocusAfterSort;
 
     /// <summary>
     /// A zip left beside the package folders is a download that was never unpacked: the zip and
@@ -150,7 +153,7 @@ public class PackageManager : Singleton<PackageManager>
         if (bIsCommandPost)
         {
             commandPost.PackageCheck(false, null);
-            commandPost.FirstInCPSelectFocus();
+            bIsFocusAfterSort = true;
             // The completion notice returns to the menu and starts its notice banner again.
             Singleton<LauncherUINoticePage>.Instance.SetLastState(GAME_STATE.COMMANDPOST);
             Singleton<LauncherUINoticePage>.Instance.SetCallbackRetEnded(OnUpdateNoticeRet);
@@ -264,6 +267,11 @@ public class PackageManager : Singleton<PackageManager>
             list.Sort(byTitle);
         }
         Singleton<LauncherUICommandPost>.Instance.ChangePackage(list);
+        if (bIsFocusAfterSort)
+        {
+            bIsFocusAfterSort = false;
+            Singleton<LauncherUICommandPost>.Instance.FirstInCPSelectFocus();
+        }
         yield break;
     }
 

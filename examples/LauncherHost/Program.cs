@@ -36,9 +36,9 @@ static class Program
         string resources = args.Length > 1 ? args[1] : Path.Combine(repo, "001_part", "Resources");
 
         // The run folder (the current directory) stands for the root of drive C:. PathForDocumentsFile
-        // and CreateDirectory take two segments off dataPath, so "<exe folder>/<product>_Data" under
-        // C:/FentaDor/Fentador/Launcher puts Output at C:/FentaDor/Fentador/Launcher/Output, the
-        // folder NewMathDllSearch names; GetPath (four segments off) gives C:/FentaDor/<package>.
+        // and CreateDirectory take two segments off dataPath, so "<exe folder>/<product>_Data" in
+        // the install folder puts Output where the fixed path of NewMathDllSearch names it; GetPath
+        // (four segments off) gives the package folders beside the launcher.
         string cwd = Directory.GetCurrentDirectory().Replace('\\', '/');
         Application.dataPath = cwd + "/C:/FentaDor/Fentador/Launcher/Launcher/Launcher_Data";
 

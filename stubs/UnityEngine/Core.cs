@@ -1,6 +1,6 @@
 // Stand-in for the game engine's object model (UnityEngine): objects, game objects, components,
 // transforms, behaviours with their messages (Awake, OnEnable, Start, Update, OnDisable,
-// OnDestroy, OnApplicationFocus, OnApplicationQuit), coroutines and Invoke. The frame loop that
+// OnDestroy, OnApplicationFocus, OnApplicationQuit) and coroutines. The frame loop that
 // drives them is EngineHost (Host.cs).
 using System;
 using System.Collections;
@@ -330,7 +330,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Base of the scripts: engine messages by method name, coroutines, Invoke.</summary>
+    /// <summary>Base of the scripts: engine messages by method name, coroutines.</summary>
     public class MonoBehaviour : Behaviour
     {
         internal bool started;
@@ -346,19 +346,8 @@ namespace UnityEngine
                 if (c.owner == this && c.routine == routine) EngineHost.StopCoroutine(c);
         }
 
-        public void StopAllCoroutines()
-        {
-            foreach (var c in EngineHost.coroutines)
-                if (c.owner == this) EngineHost.StopCoroutine(c);
-        }
-
-        /// <summary>Calls the method by name after time seconds.</summary>
-        public void Invoke(string methodName, float time) => EngineHost.AddInvoke(this, methodName, time, 0f);
-
-        /// <summary>Calls the method by name after time seconds, then every repeatRate seconds.</summary>
-        public void InvokeRepeating(string methodName, float time, float repeatRate) => EngineHost.AddInvoke(this, methodName, time, repeatRate);
-
-        public void CancelInvoke() => EngineHost.invokes.RemoveAll(i => i.owner == this);
+        /// <summary>The scripts schedule no Invoke, so there is none to cancel.</summary>
+        public void CancelInvoke() { }
     }
 
     /// <summary>Base of what a coroutine may yield.</summary>

@@ -1,5 +1,5 @@
 // Stand-in for the game engine's player loop and scene loading (UnityEngine): EngineHost runs the
-// frames (Start, Update, Invoke, coroutines, deferred Destroy), loads the plain scene list
+// frames (Start, Update, coroutines, deferred Destroy), loads the plain scene list
 // (Launcher.scene) that stands in for the engine's scene, feeds input, and prints the text screen
 // that stands in for the renderer.
 using System;
@@ -26,7 +26,6 @@ namespace UnityEngine
         internal static readonly SyncList<GameObject> roots = new SyncList<GameObject>();
         internal static readonly SyncList<Component> components = new SyncList<Component>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<InvokeEntry> invokes = new List<InvokeEntry>();
         internal static readonly List<Object> destroyQueue = new List<Object>();
         internal static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
         internal static readonly List<UnityWebRequest> requests = new List<UnityWebRequest>();
@@ -53,9 +52,6 @@ namespace UnityEngine
         /// <summary>The folder Resources.Load reads (set by LoadScene).</summary>
         public static string ResourcesFolder { get; set; }
 
-        /// <summary>Frames stepped since the start (or the last Reset).</summary>
-        public static int FrameCount => frame;
-
         /// <summary>
         /// Builds the objects of the scene list (see Launcher.scene), then sends Awake and OnEnable
         /// to the components of active objects, in line order.
@@ -68,7 +64,7 @@ namespace UnityEngine
 
         /// <summary>
         /// One frame: web requests started earlier finish, input for this frame, Start for new
-        /// components, OnApplicationFocus(true) after the very first Starts, Update, Invoke,
+        /// components, OnApplicationFocus(true) after the very first Starts, Update,
         /// coroutines, deferred Destroy; then OnApplicationQuit if Application.Quit was called.
         /// </summary>
         public static void Step()
@@ -91,7 +87,6 @@ namespace UnityEngine
                 foreach (var c in components.ToArray())
                     if (c is MonoBehaviour mb && mb.started && mb.enabledField && !mb.destroyed && mb.owner.activeInHierarchy)
                         Send(mb, "Update");
-                RunInvokes();
                 RunCoroutines();
                 ProcessDestroys();
             }
@@ -162,7 +157,6 @@ namespace UnityEngine
             roots.Clear();
             components.Clear();
             coroutines.Clear();
-            invokes.Clear();
             destroyQueue.Clear();
             prefabs.Clear();
             lock (requests) requests.Clear();
@@ -467,7 +461,6 @@ namespace UnityEngine
             components.Remove(c);
             foreach (var co in coroutines)
                 if (co.owner == c) co.done = true;
-            invokes.RemoveAll(i => i.owner == c);
         }
 
         // ---- coroutines ----
@@ -538,38 +531,6 @@ namespace UnityEngine
                 if (Ready(co)) Advance(co);
             }
             coroutines.RemoveAll(c => c.done);
-        }
-
-        // ---- Invoke ----
-
-        internal sealed class InvokeEntry
-        {
-            internal MonoBehaviour owner;
-            internal string method;
-            internal float due;
-            internal float repeat;
-            internal int frame;
-        }
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float repeat)
-        {
-            invokes.Add(new InvokeEntry { owner = owner, method = method, due = Time.time + time, repeat = repeat, frame = frame });
-        }
-
-        static void RunInvokes()
-        {
-            foreach (var i in invokes.ToArray())
-            {
-                if (!invokes.Contains(i)) continue;
-                if (i.frame >= frame || Time.time < i.due - 1e-4f) continue;
-                if (i.repeat > 0f)
-                {
-                    i.due += i.repeat;
-                    i.frame = frame;
-                }
-                else invokes.Remove(i);
-                Send(i.owner, i.method);
-            }
         }
 
         // ---- web requests ----

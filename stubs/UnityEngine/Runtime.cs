@@ -16,9 +16,6 @@ namespace UnityEngine
 
         /// <summary>Seconds of engine time at the current frame.</summary>
         public static float time => (float)(EngineHost.frame / 60.0);
-
-        /// <summary>The same clock as time.</summary>
-        public static float realtimeSinceStartup => time;
     }
 
     /// <summary>Keyboard, mouse and joystick, as EngineHost feeds them.</summary>
@@ -116,8 +113,6 @@ namespace UnityEngine
         }
 
         public static void Log(object message) => Write("", message);
-
-        public static void LogWarning(object message) => Write("WARNING: ", message);
 
         public static void LogError(object message) => Write("ERROR: ", message);
 

@@ -1,5 +1,7 @@
 // Stand-in for the game engine's UI components (UnityEngine.UI): Text, Image, Slider, Toggle,
-// Dropdown. They hold the values the scripts set; EngineHost.ScreenText shows Texts and Images.
+// ToggleGroup, Dropdown. They hold the values the scripts set; EngineHost.ScreenText shows Texts
+// and Images.
+using System.Collections.Generic;
 using UnityEngine;
 
 namespace UnityEngine.UI
@@ -47,10 +49,39 @@ namespace UnityEngine.UI
         public float value { get; set; }
     }
 
-    /// <summary>A check box.</summary>
+    /// <summary>A check box. In a group, turning it on turns the group's other toggles off.</summary>
     public class Toggle : Behaviour
     {
-        public bool isOn { get; set; }
+        bool m_IsOn;
+        ToggleGroup m_Group;
+
+        public bool isOn
+        {
+            get { return m_IsOn; }
+            set
+            {
+                m_IsOn = value;
+                if (value && m_Group != null)
+                    foreach (Toggle other in m_Group.toggles)
+                        if (other != this) other.m_IsOn = false;
+            }
+        }
+
+        public ToggleGroup group
+        {
+            get { return m_Group; }
+            set
+            {
+                m_Group = value;
+                value?.toggles.Add(this);
+            }
+        }
+    }
+
+    /// <summary>Toggles of which one at most is on; each Toggle's group (set by the scene) joins it.</summary>
+    public class ToggleGroup : Behaviour
+    {
+        internal readonly List<Toggle> toggles = new List<Toggle>();
     }
 
     /// <summary>A drop-down list (the scripts only look it up).</summary>
