@@ -17,8 +17,8 @@ static class LauncherRun
 
     /// <summary>board: the sensor board reports its device, as a connected board does;
     /// dlls: the two DLLs are in place; else the launcher downloads them. again: the run folder of
-    /// an earlier start, started anew.</summary>
-    public static string Start(float seconds = 4, bool board = true, bool dlls = true, string again = null)
+    /// an earlier start, started anew. serial: the machine's serial.txt in the Output folder.</summary>
+    public static string Start(float seconds = 4, bool board = true, bool dlls = true, string again = null, string serial = null)
     {
         string run = again ?? Path.Combine(Path.GetTempPath(), "launcher-test-" + Guid.NewGuid().ToString("N"));
         string launcher = Path.Combine(run, "C:", "FentaDor", "Fentador", "Launcher");
@@ -32,6 +32,8 @@ static class LauncherRun
             Process.Start("ln", "-s FentaDor \"" + Path.Combine(run, "C:", "Fentador") + "\"").WaitForExit();
             Process.Start("ln", "-s Fentador \"" + Path.Combine(run, "C:", "FentaDor", "FentaDor") + "\"").WaitForExit();
         }
+        if (serial != null)
+            File.WriteAllText(Path.Combine(launcher, "Output", "serial.txt"), "{\"serial\":\"" + serial + "\"}");
         Directory.SetCurrentDirectory(run);
         Application.dataPath = run + "/C:/FentaDor/Fentador/Launcher/Launcher/Launcher_Data";
         EngineHost.Reset();

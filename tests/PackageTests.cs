@@ -178,7 +178,8 @@ public class PackageTests : IClassFixture<WebStandin>
     [Fact]
     public void RegistrationWithATypedKeyIsRefusedAndChangesNothing()
     {
-        LauncherRun.Start();
+        LauncherRun.Start(serial: "SN-0042");
+        Assert.Contains("SERIAL NUMBER : SN-0042", Screen);
         string ats = ATSConfig.Instance.m_json.ToString();
         byte[] file = File.ReadAllBytes(MHFileManager.PathForDocumentsFile("Output/ats.bin"));
         LauncherRun.Keypad("S", "R", "R", "D", "D", "D", "S");   // key 1, then SEND

@@ -623,7 +623,7 @@ public class MHFileManager
 			string path = null;
 			if (Application.platform != RuntimePlatform.Android)
 			{
-				path = "C:\\FentaDor\\FentaDor\\Launcher\\Output\\serial.txt";
+				path = "C:/FentaDor/FentaDor/Launcher/Output/serial.txt";
 			}
 			else
 			{
