@@ -63,6 +63,22 @@ public class JoinTests
     }
 
     [Fact]
+    public void BoxTimerShowsUpOnStopButAfterAClickRun()
+    {
+        LauncherRun.Start(0.2f);
+        var timer = Singleton<BoxTimer>.Instance;
+        timer.StartBoxTimer(true);
+        timer.StopBoxTimer();
+        EngineHost.RunSeconds(0.2f);
+        Assert.DoesNotContain("BoxTimerText", EngineHost.ScreenText());
+        timer.StartBoxTimer();
+        EngineHost.RunSeconds(0.2f);
+        timer.StopBoxTimer();
+        EngineHost.RunSeconds(0.2f);
+        Assert.Contains("BoxTimerText: UP", EngineHost.ScreenText());
+    }
+
+    [Fact]
     public void LevelPointsStepWithinTheirNeighboursAndAreSaved()
     {
         LauncherRun.Start(0.2f);

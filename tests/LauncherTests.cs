@@ -46,17 +46,22 @@ public class LauncherTests
     }
 
     [Fact]
-    public void AShotsLogLineIsKeptThroughTheNextStart()
+    public void AShotsLogLineIsKeptThroughAQuitAtOnceAndTheNextStart()
     {
         string run = LauncherRun.Start();
         Thread.Sleep(500);                              // the first start's log save ends
+        string path = MHFileManager.PathForDocumentsFile("Output/444F4E4F54455241534554484546494C452E.bin");
+        var earlier = new JArray(Enumerable.Range(0, 4000).Select(i => "{\"C1\":" + i + "}"));
+        Singleton<LibAES256>.Instance.Write(path, new JObject { ["detection"] = 7, ["error"] = 0, ["etc"] = 0, ["log"] = earlier }.ToString());
+        LauncherRun.Start(again: run);
         string shot = ShotAt(540, 890);
         LauncherRun.Sensor(shot);
-        EngineHost.RunSeconds(0.5f);
-        Thread.Sleep(500);
+        Application.Quit();                             // while the shot's log save runs
         LauncherRun.Start(again: run);
-        string log = Singleton<LibAES256>.Instance.Read(MHFileManager.PathForDocumentsFile("Output/444F4E4F54455241534554484546494C452E.bin"));
-        Assert.Contains(shot, JObject.Parse(log)["log"].Select(line => (string)line));
+        JObject log = JObject.Parse(Singleton<LibAES256>.Instance.Read(path));
+        Assert.Equal(4001, ((JArray)log["log"]).Count);
+        Assert.Contains(shot, log["log"].Select(line => (string)line));
+        Assert.Equal(7, (int)log["detection"]);
     }
 
     [Fact]
@@ -79,6 +84,20 @@ public class LauncherTests
         screen = EngineHost.ScreenText();
         Assert.Contains("CP Btn/Label: MAIN MENU", screen);
         Assert.DoesNotContain("CommandPostUIPanel", screen);
+    }
+
+    [Fact]
+    public void PackageManagerWithNoPackagesOpensAndLeadsBackToTheSettings()
+    {
+        LauncherRun.Start();                            // offline: no server list, nothing installed
+        LauncherRun.Keypad("D", "D", "D", "D", "S");
+        EngineHost.Tap(500, 1340);                      // PACKAGE MANAGER
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(GAME_STATE.PACKAGEMANAGER, LauncherMainScript.eGAME_STATE);
+        Assert.Contains("PackageManagerUIPanel/Back Image: BACK", EngineHost.ScreenText());
+        LauncherRun.Keypad("S", "U", "S");              // the empty list, then BACK
+        EngineHost.RunSeconds(0.5f);
+        Assert.Equal(GAME_STATE.SETTING, LauncherMainScript.eGAME_STATE);
     }
 
     [Fact]
@@ -123,6 +142,11 @@ public class LauncherTests
         var reread = MHFileManager.ReadGameConfig("setting");
         Assert.Equal(35, SingletonA<MHJsonParser>.Instance.GetIntegerValue(reread, "bgmvolume"));
         Assert.Equal("warning_32", SingletonA<MHJsonParser>.Instance.GetStringValue(reread, "warningtype"));
+
+        Warning.Instance.SetObjectValue("v", 351);      // the sensor settings go back to their own file
+        Warning.Instance.Save();
+        Warning.Instance.Load();
+        Assert.Equal(351, Warning.Instance.GetValueInt("v"));
     }
 
     [Fact]

@@ -54,6 +54,16 @@ public class NewMathTests
     }
 
     [Fact]
+    public void NodesWithNoCrossingStillGiveThePointOfTheShot()
+    {
+        // A shot near the left edge at about (18, 360) mm whose far sensors read a little long:
+        // no pairing of the four nodes crosses.
+        var point = Point(Configured(), new[] { 1596, 1594, 2426, 2464 }, 25, 3, 0);
+        Assert.InRange(point[0], 0, 100);
+        Assert.InRange(point[1], 360 * PxPerMm - OffsetPx - 40, 360 * PxPerMm - OffsetPx + 40);
+    }
+
+    [Fact]
     public void EachSettingsTypeSelectsItsModelTablesAndEveryListedKeyHasGrids()
     {
         string[] models = { "SMT32N", "SMT50K", "SMT24A", "SMT24A", "SMT27A", "SMT32A", "SMT55K" };

@@ -60,9 +60,13 @@ public class PackageTests : IClassFixture<WebStandin>
     static string Screen => EngineHost.ScreenText();
 
     [Fact]
-    public void FreshInstallDownloadsNewMathAndLoadsIt()
+    public void FreshInstallDownloadsNewMathAndLoadsItAndAMissingOneIsFetchedAgain()
     {
-        LauncherRun.Start(dlls: false);
+        string run = LauncherRun.Start(dlls: false);
+        Assert.True(File.Exists("C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/SmtDB.dll"));
+        Assert.True(Singleton<NewMath>.Instance.isNewmathRun);
+        File.Delete("C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/SmtDB.dll");
+        LauncherRun.Start(again: run);
         Assert.True(File.Exists("C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/SmtDB.dll"));
         Assert.True(Singleton<NewMath>.Instance.isNewmathRun);
     }
@@ -82,8 +86,12 @@ public class PackageTests : IClassFixture<WebStandin>
         var list = new List<PackageInformation>();
         foreach (string name in names)
         {
-            using (var zip = ZipFile.Read(Path.Combine(WebStandin.Www, "package", name + ".zip")))
-                zip.ExtractAll(MHFileManager.GetPath(name));
+            string zipPath = Path.Combine(WebStandin.Www, "package", name + ".zip");
+            if (File.Exists(zipPath))
+                using (var zip = ZipFile.Read(zipPath))
+                    zip.ExtractAll(MHFileManager.GetPath(name));
+            else                                        // a package the server does not list
+                Directory.CreateDirectory(MHFileManager.GetPath(name));
             list.Add(new PackageInformation { name = name, title = name, version = "1.0" });
         }
         MHFileManager.Write(MHFileManager.PathForDocumentsFile("Output/package.bin"), JsonConvert.SerializeObject(list));
@@ -112,7 +120,7 @@ public class PackageTests : IClassFixture<WebStandin>
     }
 
     [Fact]
-    public void OfflineTheMenuShowsTheNoInternetNotice()
+    public void OfflineTheMenuShowsTheNoInternetNoticeAndItsEmptyListTakesKeys()
     {
         string standin = Environment.GetEnvironmentVariable("WEB_STANDIN");
         Environment.SetEnvironmentVariable("WEB_STANDIN", null);
@@ -124,6 +132,9 @@ public class PackageTests : IClassFixture<WebStandin>
             EngineHost.RunSeconds(1);
             Assert.Contains("TXT_Content: INTERNET CONNECTION IS REQUIRED.", Screen);
             Assert.DoesNotContain("UpdateUIPanel", Screen);
+            LauncherRun.Keypad("D", "S", "U", "U", "U", "S", "D", "S"); // the empty list from both ends, then the setting
+            EngineHost.RunSeconds(0.5f);
+            Assert.Equal(GAME_STATE.SETTING, LauncherMainScript.eGAME_STATE);
         }
         finally
         {
@@ -154,6 +165,28 @@ public class PackageTests : IClassFixture<WebStandin>
         Assert.Equal("ZEROING", packages.strTempProcess);
         Assert.Equal(GAME_STATE.NOTICE, LauncherMainScript.eGAME_STATE);
         Assert.Contains("CONTENT CANNOT BE RUN.", Screen);
+    }
+
+    /// <summary>The row index at the top of the page's list view.</summary>
+    static float TopRow(string panel) =>
+        GameObject.Find(panel).transform.Find("Tab Background Image/Item View/Viewport/Thumbnail Root").localPosition.y / 165;
+
+    [Fact]
+    public void UpFromTheSettingOrBackWrapsToTheLastRowInView()
+    {
+        LauncherRun.Start();
+        Installed(Enumerable.Range(0, 11).Select(i => "P" + i.ToString("00")).Concat(new[] { "ZEROING" }).ToArray());
+        MainMenu();
+        EngineHost.RunSeconds(1);
+        LauncherRun.Keypad("U", "U");           // from the banner: setting, then the last of 12 rows
+        Assert.InRange(11 - TopRow("CommandPostUIPanel"), 0, 8);
+
+        Singleton<LauncherUICommandPost>.Instance.Close();
+        LauncherMainScript.eGAME_STATE = GAME_STATE.PACKAGEMANAGER;
+        Singleton<LauncherUIPackageManagerPage>.Instance.StartShow();
+        int rows = Singleton<PackageManager>.Instance.listPackageInstallInformation.Count;
+        LauncherRun.Keypad("U", "U");           // from the first row: BACK, then the last row
+        Assert.InRange(rows - 1 - TopRow("PackageManagerUIPanel"), 0, 8);
     }
 
     [Fact]

@@ -33,12 +33,15 @@ public class BoxTimer : Singleton<BoxTimer>
 
     public void StartBoxTimer(bool bIsClickRun = false)
     {
-        // bUseUp is only ever cleared here, so after one click run every later stop skips the UP
-        // display.
+        // A click run stops without the UP display; any other run shows it on stop.
         bIsRunLock = bIsClickRun;
         if (bIsClickRun) // Click하고 몇초동안 타이머 흘러가는 경우
         {
             bUseUp = false;
+        }
+        else
+        {
+            bUseUp = true;
         }
         // Only the latest enumerator is kept, so stop the previous run before starting again.
         m_ieTimer = TimerRun();

@@ -133,6 +133,7 @@ public class Config : SingletonA<Config>
         Save();
         // KeyCheck runs on the fresh config and saves again if it adds keys.
         KeyCheck();
+        bIsUsingJoystick = GetValueBool("joystick");
     }
     #endregion
     #region KeyCheck

@@ -944,7 +944,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		Singleton<LauncherUISettingPage>.Instance.SetActive(true, GAME_STATE.SETTING);
 		Singleton<LauncherUINoticePage>.Instance.Close();
 		this.bIsUpdateCheck = true;
-		base.StartCoroutine(this.CoLoadingProgess());
+		Coroutine spinner = base.StartCoroutine(this.CoLoadingProgess());
 		yield return base.StartCoroutine(Singleton<LauncherUIBootPage>.Instance.CoNetCheck());
 		this.bIsUpdateCheck = false;
 		// Without internet, the error notice is told to return to the settings state when closed.
@@ -956,6 +956,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		else
 		{
 			this.bIsUpdateCheck = true;
+			base.StopCoroutine(spinner);
 			base.StartCoroutine(this.CoLoadingProgess());
 			PackageManager.Instance.UpdateCheck(true, false);
 			// The notice callback is re-registered so prompts raised by the package check come

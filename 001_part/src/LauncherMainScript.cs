@@ -64,7 +64,7 @@ public class LauncherMainScript : MonoBehaviour
 		{
 			Directory.CreateDirectory(filePath);
 		}
-		if (!File.Exists(text) && !File.Exists(text2))
+		if (!File.Exists(text) || !File.Exists(text2))
 		{
 			using (UnityWebRequest www = UnityWebRequest.Get(uri))
 			{
@@ -85,8 +85,9 @@ public class LauncherMainScript : MonoBehaviour
 						File.WriteAllBytes(string.Format("{0}/{1}", filePath, "NewMath.dll"), data);
 						www.Dispose();
 					}
-					catch (System.Exception)
+					catch (System.Exception e)
 					{
+						Debug.LogError(e);
 					}
 				}
 			}
@@ -109,8 +110,9 @@ public class LauncherMainScript : MonoBehaviour
 						File.WriteAllBytes(string.Format("{0}/{1}", filePath, "SmtDB.dll"), data2);
 						www2.Dispose();
 					}
-					catch (System.Exception)
+					catch (System.Exception e)
 					{
+						Debug.LogError(e);
 					}
 				}
 			}

@@ -794,7 +794,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
             }
 			else if(this.nSelectIndex == 1)
 			{
-				if(this.prefabPackageItems[this.nSelectItemIndex] != null)
+				if(this.packages.Count > 0 && this.prefabPackageItems[this.nSelectItemIndex] != null)
 				{
 					// Running content first stops the banner scroll and any pending connectivity
 					// requests.
@@ -826,7 +826,6 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 				{
 					this.nSelectItemIndex = this.packages.Count - 1;
 					this.NextItem(false);
-					this.m_goPackageRoot.transform.localPosition += vector3Move * nSelectItemIndex;
 					ShowUpDownArrowButton();
 				}
 				else
@@ -1001,7 +1000,7 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 			{
 				StopCoroutine(clockwise);
 			}
-			m_imgSetting.transform.localRotation = new Quaternion(0, 0, 0, 0);
+			m_imgSetting.transform.localRotation = Quaternion.identity;
 			m_imgSetting.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 		}
 	}

@@ -94,7 +94,7 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
         }
 
         // Selection is reset to the first row and the scroll position to the top. With no
-        // packages, SelectItem then indexes an empty row list.
+        // packages and no rows yet, SelectItem highlights nothing.
         nSelectPageIndex = 0;
         nSelectItemIndex = 0;
         nLastItemIndex = 0;
@@ -459,10 +459,10 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
             {
                 m_nRet = 1;
             }
-            else if (nSelectIndex == 1)
+            else if (nSelectIndex == 1 && packages.Count > 0)
             {
                 // Row index matches package index only because ChangePackage fills rows in package
-                // order.
+                // order. An empty list has no row to act on.
                 item = prefabPackageItems[nSelectItemIndex];
                 StartCoroutine(UninstallCheck(item.install, item.strName));
             }
@@ -486,7 +486,6 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
                     nSelectItemIndex = packages.Count - 1;
 
                     NextItem(false);
-                    m_goPackageRoot.transform.localPosition += vector3Move * nSelectItemIndex;
                     ShowUpDownArrowButton();
                 }
                 else
@@ -590,9 +589,9 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
     private void SelectItem()
     {
         UnSelectItem();
-        // This throws when the index is outside the row list, for example when the list is empty.
-        // Rows that are not active are not highlighted.
-        if (prefabPackageItems[nSelectItemIndex] != null)
+        // An index past the row list, for example with an empty list, highlights nothing. Rows
+        // that are not active are not highlighted.
+        if (nSelectItemIndex < prefabPackageItems.Count && prefabPackageItems[nSelectItemIndex] != null)
         {
             if (prefabPackageItems[nSelectItemIndex].gameObject.activeInHierarchy)
                 prefabPackageItems[nSelectItemIndex].SelectItem();

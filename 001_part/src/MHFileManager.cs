@@ -135,12 +135,14 @@ public class MHFileManager
 		{
 			return null;
 		}
-		FileStream fileStream = new FileStream(strPath, FileMode.Open, FileAccess.Read);
-		byte[] array = new byte[fileStream.Length];
-		// Reads the whole file in a single Read call.
-		fileStream.Read(array, 0, array.Length);
-		fileStream.Close();
-		return array;
+		using (FileStream fileStream = new FileStream(strPath, FileMode.Open, FileAccess.Read))
+		{
+			byte[] array = new byte[fileStream.Length];
+			// Reads the whole file in a single Read call.
+			fileStream.Read(array, 0, array.Length);
+			fileStream.Close();
+			return array;
+		}
 	}
 
 	public static byte[] ReadFile(string strPath, string strFileName)
@@ -188,9 +190,11 @@ public class MHFileManager
 	/// </summary>
 	public static bool WriteFile(string strPath, byte[] bytes, FileMode mode = FileMode.Append)
 	{
-		FileStream fileStream = new FileStream(strPath, mode, FileAccess.Write);
-		fileStream.Write(bytes, 0, bytes.Length);
-		fileStream.Close();
+		using (FileStream fileStream = new FileStream(strPath, mode, FileAccess.Write))
+		{
+			fileStream.Write(bytes, 0, bytes.Length);
+			fileStream.Close();
+		}
 		return true;
 	}
 

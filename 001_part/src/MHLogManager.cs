@@ -14,6 +14,8 @@ public class MHLogManager
 	/// </summary>
 	private static JObject jObject;
 	private static Thread thread = null;
+	/// <summary>The state a save writes, taken on the caller's thread when the save starts.</summary>
+	private static string strSaveText;
 	private static string strPath = "C:/Fentador/Fentador/Launcher/Output/";
 
 
@@ -24,20 +26,21 @@ public class MHLogManager
 		{
 			Directory.CreateDirectory(strPath);
 		}
-		// Runs on the worker thread and serializes the whole current state.
-		Singleton<LibAES256>.Instance.Write(backupDirectory, jObject.ToString());
+		// Runs on the worker thread and writes the state SaveLog took.
+		Singleton<LibAES256>.Instance.Write(backupDirectory, strSaveText);
 		Debug.Log("thread save log file");
 	}
 
 	public static void SaveLog()
 	{
-		// Any save still running is aborted first, so at most one save thread exists.
+		// Any save still running ends first, so at most one save thread exists and no write is cut off.
 		if (thread != null)
 		{
-			thread.Abort();
+			thread.Join();
 			thread = null;
-			Debug.Log("thread abort");
+			Debug.Log("thread join");
 		}
+		strSaveText = jObject.ToString();
 		thread = new Thread(new ThreadStart(BackgroundSave));
 		thread.Start();
 	}
@@ -119,15 +122,15 @@ public class MHLogManager
 		SaveLog();
 	}
 	/// <summary>
-	/// Stops a pending save; state not yet written is not saved.
+	/// Waits for a pending save to end, so the file is whole when the program quits.
 	/// </summary>
 	internal static void Release()
 	{
 		if (thread != null)
 		{
-			thread.Abort();
+			thread.Join();
 			thread = null;
-			Debug.Log("Release thread abort");
+			Debug.Log("Release thread join");
 		}
 	}
 }

@@ -97,16 +97,19 @@ public class MHSerial {
 
     public int GetCheckPort(string portName)
     {
-        int nSize = m_listSerial.size;
-        SSerial serial;
-        while (0 <= --nSize)
+        lock(_lock)
         {
-            serial = m_listSerial[nSize];
-            if(serial.strPortName.CompareTo(portName) == 0)
+            int nSize = m_listSerial.size;
+            SSerial serial;
+            while (0 <= --nSize)
             {
-                return serial.nCheckPort;
-            }
+                serial = m_listSerial[nSize];
+                if(serial.strPortName.CompareTo(portName) == 0)
+                {
+                    return serial.nCheckPort;
+                }
 
+            }
         }
         return -1;
     }
@@ -143,13 +146,16 @@ public class MHSerial {
 
     public int Find(string strPortName)
     {
-        int nSize = m_listSerial.size;
-        SSerial serial;
-        while (0 <= --nSize)
+        lock(_lock)
         {
-            serial = m_listSerial[nSize];
-            if (serial.strPortName.CompareTo(strPortName) == 0)            
-                return nSize;           
+            int nSize = m_listSerial.size;
+            SSerial serial;
+            while (0 <= --nSize)
+            {
+                serial = m_listSerial[nSize];
+                if (serial.strPortName.CompareTo(strPortName) == 0)            
+                    return nSize;           
+            }
         }
         return -1;
     }
@@ -170,10 +176,13 @@ public class MHSerial {
 
     public void ClosePort(string portName)
     {
-        int i = Find(portName);
-        if (i < 0)
-            return;
-        Close(i);
+        lock(_lock)
+        {
+            int i = Find(portName);
+            if (i < 0)
+                return;
+            Close(i);
+        }
     }
 
     public bool Open(string strPortName,int baudRate, Parity parity = Parity.None, int dataBits = 8, StopBits stopBits = StopBits.One)
@@ -232,10 +241,14 @@ public class MHSerial {
         {
             return;
         }
-        int i = Find(portName);
-        if (i < 0)
-            return;
-        SSerial serial = m_listSerial[i];
+        SSerial serial;
+        lock(_lock)
+        {
+            int i = Find(portName);
+            if (i < 0)
+                return;
+            serial = m_listSerial[i];
+        }
         if (serial.bClosing == true)
             return;
         if (serial.serialPort.IsOpen == false)
@@ -275,7 +288,10 @@ public class MHSerial {
                             serial.serialPort.Dispose();
                             serial.serialPort = null;
                         }
-                        m_listSerial.RemoveAt(nSize);
+                        lock(_lock)
+                        {
+                            m_listSerial.RemoveAt(nSize);
+                        }
                         continue;
                     }
 
@@ -286,9 +302,14 @@ public class MHSerial {
                     if (serial.serialPort.BytesToRead <= 0)
                         continue;
 
-                    nByte = serial.serialPort.ReadByte();
+                    // The port's waiting bytes are read together, so another port's bytes never
+                    // fall between them in the shared buffer.
+                    do
+                    {
+                        nByte = serial.serialPort.ReadByte();
 
-                    strBuilder.Append(Char.ConvertFromUtf32(nByte));
+                        strBuilder.Append(Char.ConvertFromUtf32(nByte));
+                    } while (serial.serialPort.BytesToRead > 0);
 
                     if (serial.serialPort.BytesToRead <= 0)
                     {

@@ -79,6 +79,7 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
         m_listRecvJson = new Queue<SRecvJson>();
         
         m_bActive = true;
+        m_eStepOpen = ENUM_SERIAL_OPEN.Open;
         m_serial = new MHSerial();
         m_serial.SetCallbackRecv(OnRecv);
         
@@ -95,6 +96,7 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
     {
         m_bActive = false;
         m_eStepOpen = ENUM_SERIAL_OPEN.End;
+        StopAllCoroutines();
         if (m_serial != null)
         {
             m_serial.Release();
@@ -179,10 +181,9 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
                     {
                         if (port.CompareTo("COM1") == 0) continue;
 
-                        strPortName = port;
-
-                        if (-1 == m_serial.Find(strPortName))
+                        if (-1 == m_serial.Find(port))
                         {
+                            strPortName = port;
                             break;
                         }
                     }

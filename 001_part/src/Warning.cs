@@ -26,6 +26,7 @@ public class Warning : SingletonA<Warning>
     {
         // The config key "warningtype" names the sensor settings file to read.
         string bigsmallType = SingletonA<Config>.Instance.GetValueString("warningtype");
+        m_strWarningType = bigsmallType;
         // The screen type picks the sensor settings that CheckSensorData switches to.
         type = SingletonA<Config>.Instance.GetValueInt("type");
 
@@ -39,7 +40,8 @@ public class Warning : SingletonA<Warning>
 
     public void Save()
     {
-        MHFileManager.Write("config", m_json);
+        // The sensor settings go back to the file they were read from.
+        MHFileManager.Write($"Output/{m_strWarningType}", m_json);
     }
 
     public int GetValueInt(string key)

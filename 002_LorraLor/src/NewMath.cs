@@ -406,6 +406,9 @@ namespace LorraLor {
 		public void NewFiguresStart( int a, int b, int c, int d, double temp, int inch, int subType ) {
 			this.temp = temp;
 			this._subtype = subType;
+			// Each call starts from the configured screen offset, which Inch32Data may replace.
+			convert_offset.x = _monitor_offset_mm.x * _const_mm2pixel.x;
+			convert_offset.y = _monitor_offset_mm.y * _const_mm2pixel.y;
 			if( inch == 0 ) {    //校正 32寸
 				if( subType == 0 ) {
 					Inch32Data( a, b, c, d );
@@ -495,8 +498,7 @@ namespace LorraLor {
 			} else {
 				FiguresStart( a, b, c, d );
 			}
-			// The offset is removed last. Inch32Data replaces convert_offset on each call, so a
-			// later call on a different screen model still uses that replaced value.
+			// The offset is removed last. Inch32Data's replacement holds for its own call only.
 			conver_final[ 0 ] = convert_point.x - convert_offset.x;		// 最後實際的X座標
 			conver_final[ 1 ] = convert_point.y - convert_offset.y;		// 最後實際的Y座標
 		}
@@ -729,6 +731,10 @@ namespace LorraLor {
 											nodal_point_revision[ 1 ],
 											nodal_point_revision[ 2 ],
 											nodal_point_revision[ 3 ] );
+			// With no crossing in any pairing, the centre of the box stands in for the crossing, so
+			// the (-1,-1) marker is not taken as a point.
+			if( _temp_hit.x == -1.0 && _temp_hit.y == -1.0 )
+				_temp_hit = temp_pp;
 			// The result is the midpoint between the crossing and the centre of the box around the
 			// four nodes. EstimatePoint of two pairs of identical points gives the centre of the
 			// box around those two points.

@@ -346,6 +346,12 @@ namespace UnityEngine
                 if (c.owner == this && c.routine == routine) EngineHost.StopCoroutine(c);
         }
 
+        public void StopAllCoroutines()
+        {
+            foreach (var c in EngineHost.coroutines)
+                if (c.owner == this) EngineHost.StopCoroutine(c);
+        }
+
         /// <summary>The scripts schedule no Invoke, so there is none to cancel.</summary>
         public void CancelInvoke() { }
     }
