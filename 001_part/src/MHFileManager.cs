@@ -140,7 +140,6 @@ public class MHFileManager
 			byte[] array = new byte[fileStream.Length];
 			// Reads the whole file in a single Read call.
 			fileStream.Read(array, 0, array.Length);
-			fileStream.Close();
 			return array;
 		}
 	}
@@ -193,7 +192,6 @@ public class MHFileManager
 		using (FileStream fileStream = new FileStream(strPath, mode, FileAccess.Write))
 		{
 			fileStream.Write(bytes, 0, bytes.Length);
-			fileStream.Close();
 		}
 		return true;
 	}
