@@ -10,7 +10,7 @@ ROOT="$(cd "$(dirname "$0")" && pwd)"
 cd "$ROOT"
 
 dotnet build examples/LauncherHost -nologo -v q >&2
-dotnet build 002_LorraLor -nologo -v q >&2
+dotnet build LorraLor -nologo -v q >&2
 dotnet build stubs/ContentPackage -nologo -v q >&2
 
 # The package server's zips: the content package stand-in named after each listed package.
@@ -23,7 +23,7 @@ rm -r "$PACK"
 # NewMath.dll and SmtDB.dll on the download path NewMathDllSearch asks; a fresh run folder's
 # Output/Sensor_dll is empty, so the launcher downloads them.
 mkdir -p stubs/www/smt/newmath_dll
-cp 002_LorraLor/bin/Debug/net48/NewMath.dll 002_LorraLor/bin/Debug/net48/SmtDB.dll stubs/www/smt/newmath_dll/
+cp LorraLor/bin/Debug/net48/NewMath.dll LorraLor/bin/Debug/net48/SmtDB.dll stubs/www/smt/newmath_dll/
 
 mkdir -p run/C:/FentaDor/Fentador/Launcher/Output/Sensor_dll
 # The launcher's fixed paths spell the install folders in more than one case, which the installed
@@ -44,4 +44,4 @@ fi
 
 cd run
 mono "$ROOT/examples/LauncherHost/bin/Debug/net48/LauncherHost.exe" \
-    "$ROOT/stubs/UnityEngine/Launcher.scene" "$ROOT/001_part/Resources"
+    "$ROOT/stubs/UnityEngine/Launcher.scene" "$ROOT/Launcher/Resources"

@@ -9,7 +9,7 @@ using Xunit;
 
 /// <summary>
 /// Starts the launcher as the host does: a fresh run folder standing for drive C:, NewMath.dll and
-/// SmtDB.dll where the installed launcher finds them, Launcher.scene and 001_part/Resources.
+/// SmtDB.dll where the installed launcher finds them, Launcher.scene and Launcher/Resources.
 /// </summary>
 static class LauncherRun
 {
@@ -41,7 +41,7 @@ static class LauncherRun
         foreach (Type type in typeof(LauncherMainScript).Assembly.GetTypes())
             if (type.BaseType != null && type.BaseType.IsGenericType && type.BaseType.GetGenericTypeDefinition() == typeof(SingletonA<>))
                 type.BaseType.GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
-        EngineHost.LoadScene(Path.Combine(Repo, "stubs", "UnityEngine", "Launcher.scene"), Path.Combine(Repo, "001_part", "Resources"));
+        EngineHost.LoadScene(Path.Combine(Repo, "stubs", "UnityEngine", "Launcher.scene"), Path.Combine(Repo, "Launcher", "Resources"));
         EngineHost.Step();
         if (board) Sensor("{\"DEV\":424}");
         EngineHost.RunSeconds(seconds);

@@ -33,7 +33,7 @@ static class Program
     {
         string repo = FindRepo();
         string scene = args.Length > 0 ? args[0] : Path.Combine(repo, "stubs", "UnityEngine", "Launcher.scene");
-        string resources = args.Length > 1 ? args[1] : Path.Combine(repo, "001_part", "Resources");
+        string resources = args.Length > 1 ? args[1] : Path.Combine(repo, "Launcher", "Resources");
 
         // The run folder (the current directory) stands for the root of drive C:. PathForDocumentsFile
         // and CreateDirectory take two segments off dataPath, so "<exe folder>/<product>_Data" in
