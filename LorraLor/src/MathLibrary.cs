@@ -10,10 +10,10 @@ namespace LorraLor
         public double x;
         public double y;
 
-        public Coords(double p1, double p2)
+        public Coords(double x, double y)
         {
-            x = p1;
-            y = p2;
+            this.x = x;
+            this.y = y;
         }
     }
 
@@ -28,12 +28,12 @@ namespace LorraLor
         /// Arguments map in order to x, y, r, tick; swapping them compiles silently since all are
         /// double.
         /// </summary>
-        public SensorPoint(double p1, double p2, double p3, double p4)
+        public SensorPoint(double x, double y, double r, double tick)
         {
-            x = p1;
-            y = p2;
-            r = p3;
-            tick = p4;
+            this.x = x;
+            this.y = y;
+            this.r = r;
+            this.tick = tick;
         }
     }
 

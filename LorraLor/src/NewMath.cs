@@ -96,19 +96,17 @@ namespace LorraLor {
 
 			JsonArrayCollection arr = (JsonArrayCollection)json[ "m_mm" ];
 			_monitor_size_mm.x = double.Parse( arr[ 0 ].GetValue().ToString() ); _monitor_size_mm.y = double.Parse( arr[ 1 ].GetValue().ToString() );
-			arr = null; arr = (JsonArrayCollection)json[ "s_mm" ];
+			arr = (JsonArrayCollection)json[ "s_mm" ];
 			_sensor_size_mm.x = double.Parse( arr[ 0 ].GetValue().ToString() ); _sensor_size_mm.y = double.Parse( arr[ 1 ].GetValue().ToString() );
 
-			arr = null; arr = (JsonArrayCollection)json[ "o_mm" ];
+			arr = (JsonArrayCollection)json[ "o_mm" ];
 			_monitor_offset_mm.x = double.Parse( arr[ 0 ].GetValue().ToString() ); _monitor_offset_mm.y = double.Parse( arr[ 1 ].GetValue().ToString() );
 
-			arr = null; arr = (JsonArrayCollection)json[ "m_p" ];
+			arr = (JsonArrayCollection)json[ "m_p" ];
 			_monitor_size_pixel.x = double.Parse( arr[ 0 ].GetValue().ToString() ); _monitor_size_pixel.y = double.Parse( arr[ 1 ].GetValue().ToString() );
 
-			arr = null; arr = (JsonArrayCollection)json[ "m_ctp" ];
+			arr = (JsonArrayCollection)json[ "m_ctp" ];
 			_monitor_conter_pos.x = double.Parse( arr[ 0 ].GetValue().ToString() ); _monitor_conter_pos.y = double.Parse( arr[ 1 ].GetValue().ToString() );
-
-			arr = null;
 
 			// A zero in m_mm or m_p makes these factors infinite or NaN. No check is made.
 			_const_mm2pixel.x = _monitor_size_pixel.x / _monitor_size_mm.x;
@@ -127,7 +125,6 @@ namespace LorraLor {
 			_s2_v = double.Parse( arr[ 1 ].GetValue().ToString() );
 			_s3_v = double.Parse( arr[ 2 ].GetValue().ToString() );
 			_s4_v = double.Parse( arr[ 3 ].GetValue().ToString() );
-			arr = null;
 
 			DataInit( _sensor_size_mm );
 		}
@@ -296,7 +293,7 @@ namespace LorraLor {
 			else if( t >= 40.0 )
 				index = 239.0;     //define max 240
 			else
-				index = ( double )( ( t - 10 ) / 0.125 );
+				index = ( t - 10 ) / 0.125;
 
 			/*紀錄DB中的溫度插值*/
 			int addT = DBx.addsmt[ ( int )index ];
@@ -324,9 +321,8 @@ namespace LorraLor {
 			Get_Calibration_Coefficient( n );
 		}
 
-		private int Get_Calibration_Coefficient( int Npoint ) {
+		private int Get_Calibration_Coefficient( int N ) {
 			int i;
-			int N = Npoint;
 			double[] Ax = new double[ 3 ];		// using in calibration points X value
 			double[] Ay = new double[ 3 ];		// using in calibration points Y value
 			double[] Bx = new double[ 3 ];		// using in calibration points X' value
@@ -337,10 +333,10 @@ namespace LorraLor {
 
 			if( N == 3 ) {              // fixed use 3 point data calibraiton
 				for( i = 0; i < N; i++ ) {
-					Ax[ i ] = ( double )SamplePoint[ i, 0 ];
-					Ay[ i ] = ( double )SamplePoint[ i, 1 ];
-					Bx[ i ] = ( double )ReferencePoint[ i, 0 ];
-					By[ i ] = ( double )ReferencePoint[ i, 1 ];
+					Ax[ i ] = SamplePoint[ i, 0 ];
+					Ay[ i ] = SamplePoint[ i, 1 ];
+					Bx[ i ] = ReferencePoint[ i, 0 ];
+					By[ i ] = ReferencePoint[ i, 1 ];
 				}
 			} else if( N > 3 ) {
 				for( i = 0; i < 3; i++ ) {
@@ -830,7 +826,7 @@ namespace LorraLor {
 		/// 設定radius_offset
 		/// </summary>
 		private void RadiusRevision() {
-			double x, y;
+			double x;
 			// Each value is the gap left between two neighbouring circles along one edge (or along
 			// a diagonal, from radius_offset_min). Growing both radii by half the largest gap,
 			// plus 0.01, makes every pair of neighbouring circles at least touch. For example, a
@@ -860,8 +856,7 @@ namespace LorraLor {
 				x = f;
 
 			if( x > 0 ) {
-				y = ( x / 2 ) + 0.01;
-				radius_offset = y;
+				radius_offset = ( x / 2 ) + 0.01;
 			} else {
 				radius_offset = 0.0;
 			}
@@ -897,15 +892,15 @@ namespace LorraLor {
 			// This is the distance along the line from sensor a to sensor b to the chord that
 			// joins the two intersections. The sensors are rectangle corners, so _distance is
 			// never zero once the target size is non-zero.
-			double _live100 = ( ( _distance * _distance ) + ( _circleOfA - _circleOfB ) ) / ( 2.0 * _distance );
+			double _distanceToChord = ( ( _distance * _distance ) + ( _circleOfA - _circleOfB ) ) / ( 2.0 * _distance );
 			// Of the two intersections of the circles around sensors a and b (radii grown by d),
 			// each case below keeps the one that lies on the inner side of the sensor rectangle.
 			// Math.Abs keeps the square root real when the circles do not quite meet, so the point
 			// is then only an estimate rather than a failure.
-			double _P1x = _sensor[ a ].x + ( ( _distanceX ) * ( _live100 ) ) / _distance + ( ( _distanceY ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _live100 ) * ( _live100 ) ) ) );
-			double _P1y = _sensor[ a ].y + ( ( _distanceY ) * ( _live100 ) ) / _distance - ( ( _distanceX ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _live100 ) * ( _live100 ) ) ) );
-			double _P2x = _sensor[ a ].x + ( ( _distanceX ) * ( _live100 ) ) / _distance - ( ( _distanceY ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _live100 ) * ( _live100 ) ) ) );
-			double _P2y = _sensor[ a ].y + ( ( _distanceY ) * ( _live100 ) ) / _distance + ( ( _distanceX ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _live100 ) * ( _live100 ) ) ) );
+			double _P1x = _sensor[ a ].x + ( ( _distanceX ) * ( _distanceToChord ) ) / _distance + ( ( _distanceY ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _distanceToChord ) * ( _distanceToChord ) ) ) );
+			double _P1y = _sensor[ a ].y + ( ( _distanceY ) * ( _distanceToChord ) ) / _distance - ( ( _distanceX ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _distanceToChord ) * ( _distanceToChord ) ) ) );
+			double _P2x = _sensor[ a ].x + ( ( _distanceX ) * ( _distanceToChord ) ) / _distance - ( ( _distanceY ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _distanceToChord ) * ( _distanceToChord ) ) ) );
+			double _P2y = _sensor[ a ].y + ( ( _distanceY ) * ( _distanceToChord ) ) / _distance + ( ( _distanceX ) / ( _distance ) * Math.Sqrt( Math.Abs( _circleOfA - ( _distanceToChord ) * ( _distanceToChord ) ) ) );
 
 			double _rePx, _rePy;
 
@@ -966,11 +961,9 @@ namespace LorraLor {
 		/// <param name="b">第二點座標</param>
 		/// <returns>相距</returns>
 		private double PointsDistance( Coords a, Coords b ) {
-			double Y;
 			double X = b.x - a.x;
-			double YY = b.y - a.y;
-			Y = Math.Sqrt( ( X * X ) + ( YY * YY ) );
-			return Y;
+			double Y = b.y - a.y;
+			return Math.Sqrt( ( X * X ) + ( Y * Y ) );
 		}
 		/// <summary>
 		/// 求線段ab與線段cd的交點，沒有交點時回傳(-1, -1)
@@ -1092,8 +1085,7 @@ namespace LorraLor {
 		/// <param name="y">Y座標，單位為pixel</param>
 		/// <returns>轉換後的座標，單位為mm</returns>
 		public double[] TestCode_c( int x, int y ) {
-			double[] t = new double[ 2 ] { x * _const_pixel2mm.x, y * _const_pixel2mm.y };
-			return t;
+			return new double[ 2 ] { x * _const_pixel2mm.x, y * _const_pixel2mm.y };
 		}
 
 		/// <summary>
