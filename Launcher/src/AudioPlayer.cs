@@ -33,22 +33,22 @@ public class AudioPlayer : SingletonA<AudioPlayer>
         m_strBuilder.Append("Audio/");
         m_strBuilder.Append(groupName);
 
-        Object[] audioClip = Resources.LoadAll(m_strBuilder.ToString());
+        Object[] audioClips = Resources.LoadAll(m_strBuilder.ToString());
 
         // An empty folder creates no child, so later Play calls for this group do nothing.
-        if (audioClip.Length == 0)
+        if (audioClips.Length == 0)
             return;
 
         GameObject gobject = new GameObject();
 
         gobject.name = groupName;
 
-        for (int i = 0; i < audioClip.Length; i++)
+        for (int i = 0; i < audioClips.Length; i++)
         {
             AudioSource audioSource = gobject.AddComponent<AudioSource>();
             {
                 audioSource.playOnAwake = false;
-                audioSource.clip = audioClip[i] as AudioClip;
+                audioSource.clip = audioClips[i] as AudioClip;
             }
         }
 

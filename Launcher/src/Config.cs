@@ -112,14 +112,14 @@ public class Config : SingletonA<Config>
     public void Reset()
     {
         //setting 초기화하면서 사이클 파일도 같이 삭제하기
-        string[] con = System.IO.Directory.GetFiles(MHFileManager.PathForDocumentsFile("Output/"));
-        for (int i = 0; i < con.Length; i++)
+        string[] files = System.IO.Directory.GetFiles(MHFileManager.PathForDocumentsFile("Output/"));
+        for (int i = 0; i < files.Length; i++)
         {
-            if (!con[i].Contains(".bin") && !con[i].Contains(".txt"))
+            if (!files[i].Contains(".bin") && !files[i].Contains(".txt"))
                 try
                 {
-                    System.IO.File.Delete(con[i]);
-                    Debug.LogError(string.Format("{0} Remove Ok", con[i]));
+                    System.IO.File.Delete(files[i]);
+                    Debug.LogError(string.Format("{0} Remove Ok", files[i]));
                 }
                 catch (Exception e)
                 {

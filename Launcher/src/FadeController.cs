@@ -7,7 +7,7 @@ public class FadeController : MonoBehaviour
     public float fadeOutTime = 1f;
     public float fadeInTime = 1f;
 
-    Image sr;
+    Image image;
     public Coroutine CoLoopFade { get; private set; }
     Coroutine coFadeOut = null;
     public Coroutine coFadeIn;
@@ -17,11 +17,11 @@ public class FadeController : MonoBehaviour
     /// </summary>
     System.Collections.IEnumerator CoFadeIn()
     {
-        Color tempColor = sr.color;
+        Color tempColor = image.color;
         while (tempColor.a < 1f)
         {
             tempColor.a += Time.deltaTime / fadeInTime;
-            sr.color = tempColor;
+            image.color = tempColor;
             if (tempColor.a >= 1f)
                 tempColor.a = 1f;
 
@@ -37,11 +37,11 @@ public class FadeController : MonoBehaviour
 
     System.Collections.IEnumerator CoFadeOut()
     {
-        Color tempColor = sr.color;
+        Color tempColor = image.color;
         while (tempColor.a > 0f)
         {
             tempColor.a -= Time.deltaTime / fadeOutTime;
-            sr.color = tempColor;
+            image.color = tempColor;
             if (tempColor.a <= 0f) // (OR)색이 없어질 때까지 
                 tempColor.a = 0f;
 
@@ -59,13 +59,13 @@ public class FadeController : MonoBehaviour
     /// </summary>
     private void OnEnable()
     {
-        if (sr == null)
+        if (image == null)
         {
-            sr = gameObject.GetComponent<Image>();
+            image = gameObject.GetComponent<Image>();
         }
-        Color endColor = sr.color;
+        Color endColor = image.color;
         endColor.a = 0f;
-        sr.color = endColor;
+        image.color = endColor;
         if (coFadeOut != null)
         {
             StopCoroutine(coFadeOut);
@@ -83,9 +83,9 @@ public class FadeController : MonoBehaviour
     /// </summary>
     private void OnDisable()
     {
-        Color endColor = sr.color;
+        Color endColor = image.color;
         endColor.a = 1f;
-        sr.color = endColor;
+        image.color = endColor;
         if (coFadeOut != null)
         {
             StopCoroutine(coFadeOut);

@@ -273,18 +273,18 @@ public class GameSettingPage : Singleton<GameSettingPage>
 	private void SetConfig()
 	{
 		this.toggleSensorReverse.isOn = Config.Instance.GetValueBool("SB");
-		int valueInt = Config.Instance.GetValueInt("type");
-		if (valueInt != 0)
+		int type = Config.Instance.GetValueInt("type");
+		if (type != 0)
 		{
-			if (valueInt != 1)
+			if (type != 1)
 			{
-				if (valueInt != 2)
+				if (type != 2)
 				{
-					if (valueInt != 3)
+					if (type != 3)
 					{
-						if (valueInt != 4)
+						if (type != 4)
 						{
-							if (valueInt == 5)
+							if (type == 5)
 							{
 								this.togglesScreenSize[5].isOn = true;
 								this.nSizeIndex = 5;
@@ -321,13 +321,13 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		}
 		// Called again after a reset, this also re-applies both volumes to AudioPlayer. The stored
 		// 0-100 values are scaled to 0-1, so 80 becomes 0.8.
-		this.sliderShotpoint.value = (float)Config.Instance.GetValueInt("shotpointsize");
+		this.sliderShotpoint.value = Config.Instance.GetValueInt("shotpointsize");
 		this.textShotSize.text = this.sliderShotpoint.value.ToString();
 		this.SetPoinsize(this.m_goShotPoint);
-		this.sliderSoundvolume.value = (float)Config.Instance.GetValueInt("effectvolume");
+		this.sliderSoundvolume.value = Config.Instance.GetValueInt("effectvolume");
 		this.textSoundvolume.text = this.sliderSoundvolume.value.ToString();
-		AudioPlayer.Instance.fEffectVolume = (float)Config.Instance.GetValueInt("effectvolume") * 0.01f;
-		this.sliderBGMvolume.value = (float)Config.Instance.GetValueInt("bgmvolume");
+		AudioPlayer.Instance.fEffectVolume = Config.Instance.GetValueInt("effectvolume") * 0.01f;
+		this.sliderBGMvolume.value = Config.Instance.GetValueInt("bgmvolume");
 		this.textBGMvolume.text = this.sliderBGMvolume.value.ToString();
 		AudioPlayer.Instance.SetBGMVolume(Config.Instance.GetValueInt("bgmvolume") * 0.01f);
 	}
@@ -711,24 +711,24 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		{
 			// The shot size moves in steps of 2 up to 100. Stepping below 0 gives 1, not 0. For
 			// example, 1 → -1 → 1.
-			float num = this.sliderShotpoint.value;
+			float shotSize = this.sliderShotpoint.value;
 			if (isUP)
 			{
-				num += 2f;
-				if (num > 100f)
+				shotSize += 2f;
+				if (shotSize > 100f)
 				{
-					num = 100f;
+					shotSize = 100f;
 				}
 			}
 			else
 			{
-				num -= 2f;
-				if (num < 0f)
+				shotSize -= 2f;
+				if (shotSize < 0f)
 				{
-					num = 1f;
+					shotSize = 1f;
 				}
 			}
-			this.sliderShotpoint.value = num;
+			this.sliderShotpoint.value = shotSize;
 			this.textShotSize.text = this.sliderShotpoint.value.ToString();
 			this.SetPoinsize(this.m_goShotPoint);
 		}
@@ -736,47 +736,47 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		{
 			// Volumes move in steps of 5 within 0-100 and are applied right away as 0-1. For
 			// example, 35 becomes 0.35.
-			float num2 = this.sliderSoundvolume.value;
+			float effectVolume = this.sliderSoundvolume.value;
 			if (isUP)
 			{
-				num2 += 5f;
-				if (num2 > 100f)
+				effectVolume += 5f;
+				if (effectVolume > 100f)
 				{
-					num2 = 100f;
+					effectVolume = 100f;
 				}
 			}
 			else
 			{
-				num2 -= 5f;
-				if (num2 < 0f)
+				effectVolume -= 5f;
+				if (effectVolume < 0f)
 				{
-					num2 = 0f;
+					effectVolume = 0f;
 				}
 			}
-			this.sliderSoundvolume.value = num2;
+			this.sliderSoundvolume.value = effectVolume;
 			this.textSoundvolume.text = this.sliderSoundvolume.value.ToString();
 			AudioPlayer.Instance.fEffectVolume = this.sliderSoundvolume.value * 0.01f;
 		}
 		else if (this.nSelectIndex == 8)
 		{
-			float num3 = this.sliderBGMvolume.value;
+			float bgmVolume = this.sliderBGMvolume.value;
 			if (isUP)
 			{
-				num3 += 5f;
-				if (num3 > 100f)
+				bgmVolume += 5f;
+				if (bgmVolume > 100f)
 				{
-					num3 = 100f;
+					bgmVolume = 100f;
 				}
 			}
 			else
 			{
-				num3 -= 5f;
-				if (num3 < 0f)
+				bgmVolume -= 5f;
+				if (bgmVolume < 0f)
 				{
-					num3 = 0f;
+					bgmVolume = 0f;
 				}
 			}
-			this.sliderBGMvolume.value = num3;
+			this.sliderBGMvolume.value = bgmVolume;
 			this.textBGMvolume.text = this.sliderBGMvolume.value.ToString();
 			AudioPlayer.Instance.SetBGMVolume(this.sliderBGMvolume.value * 0.01f);
 		}
@@ -1057,12 +1057,12 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		Transform transform = obj.transform;
 		transform.localRotation = Quaternion.identity;
 		this.GetCheckType();
-		int valueInt = Config.Instance.GetValueInt("nMoSize");
+		int nMoSize = Config.Instance.GetValueInt("nMoSize");
 		// Scale = slider × 0.02 × 32 / nMoSize. For example, slider 50 with nMoSize 32 gives 1.0,
 		// and with nMoSize 64 it gives 0.5.
-		float num = 32f / (float)valueInt;
-		float num2 = this.sliderShotpoint.value * 0.02f * num;
-		transform.localScale = new Vector3(num2, num2, num2);
+		float sizeRatio = 32f / nMoSize;
+		float scale = this.sliderShotpoint.value * 0.02f * sizeRatio;
+		transform.localScale = new Vector3(scale, scale, scale);
 	}
 
 	private IEnumerator CoLoadingProgess()
@@ -1090,7 +1090,7 @@ public class GameSettingPage : Singleton<GameSettingPage>
 		}
 		else if (Application.platform != RuntimePlatform.Android)
 		{
-			Singleton<MHSerialInterface>.Instance.SendData(1, "X\n");
+			Singleton<MHSerialInterface>.Instance.SendData((int)ENUM_SERIAL_TYPE.SENSOR, "X\n");
 		}
 		else
 		{

@@ -55,18 +55,18 @@ public class LauncherMainScript : MonoBehaviour
 
 	private IEnumerator NewMathDllSearch()
 	{
-		string text = "C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/NewMath.dll";
-		string text2 = "C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/SmtDB.dll";
-		string uri = "https://fentador.example/smt/newmath_dll/NewMath.dll";
-		string uri2 = "https://fentador.example/smt/newmath_dll/SmtDB.dll";
+		string newMathPath = "C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/NewMath.dll";
+		string smtDbPath = "C:/FentaDor/Fentador/Launcher/Output/Sensor_dll/SmtDB.dll";
+		string newMathUri = "https://fentador.example/smt/newmath_dll/NewMath.dll";
+		string smtDbUri = "https://fentador.example/smt/newmath_dll/SmtDB.dll";
 		string filePath = "C:/FentaDor/Fentador/Launcher/Output/Sensor_dll";
 		if (!Directory.Exists(filePath))
 		{
 			Directory.CreateDirectory(filePath);
 		}
-		if (!File.Exists(text) || !File.Exists(text2))
+		if (!File.Exists(newMathPath) || !File.Exists(smtDbPath))
 		{
-			using (UnityWebRequest www = UnityWebRequest.Get(uri))
+			using (UnityWebRequest www = UnityWebRequest.Get(newMathUri))
 			{
 				www.SendWebRequest();
 				while (!www.isDone)
@@ -91,24 +91,24 @@ public class LauncherMainScript : MonoBehaviour
 					}
 				}
 			}
-			using (UnityWebRequest www2 = UnityWebRequest.Get(uri2))
+			using (UnityWebRequest www = UnityWebRequest.Get(smtDbUri))
 			{
-				www2.SendWebRequest();
-				while (!www2.isDone)
+				www.SendWebRequest();
+				while (!www.isDone)
 				{
 					yield return null;
 				}
-				if (www2.isNetworkError || www2.isHttpError)
+				if (www.isNetworkError || www.isHttpError)
 				{
-					www2.Dispose();
+					www.Dispose();
 				}
 				else
 				{
 					try
 					{
-						byte[] data2 = www2.downloadHandler.data;
-						File.WriteAllBytes(string.Format("{0}/{1}", filePath, "SmtDB.dll"), data2);
-						www2.Dispose();
+						byte[] data = www.downloadHandler.data;
+						File.WriteAllBytes(string.Format("{0}/{1}", filePath, "SmtDB.dll"), data);
+						www.Dispose();
 					}
 					catch (System.Exception e)
 					{
@@ -129,7 +129,7 @@ public class LauncherMainScript : MonoBehaviour
 			{
 				Singleton<NewMath>.Instance.SetMathConfig(SingletonA<Warning>.Instance.m_json);
 			}
-			Debug.Log((object)"NewMath_파일 있음");
+			Debug.Log("NewMath_파일 있음");
 		}
 	}
 
@@ -173,7 +173,7 @@ public class LauncherMainScript : MonoBehaviour
 		Singleton<MHSerialInterface>.Instance.StartA();
 		Singleton<MHSerialInterface>.Instance.SetCallbackTouchEnded(OnTouchesEndedPort);
 		Singleton<MHSerialInterface>.Instance.SetCallbackKeypadBegan(OnKeypadBegan);
-		SingletonA<AudioPlayer>.Instance.SetBGMVolume((float)SingletonA<Config>.Instance.GetValueInt("bgmvolume") * 0.01f);
+		SingletonA<AudioPlayer>.Instance.SetBGMVolume(SingletonA<Config>.Instance.GetValueInt("bgmvolume") * 0.01f);
 		eGAME_STATE = GAME_STATE.PORTOPEN;
 		Singleton<LauncherUIBootPage>.Instance.SetCallbackJsonData();
 		StartCoroutine(CoProc());
@@ -243,7 +243,7 @@ public class LauncherMainScript : MonoBehaviour
 
 	private void OnTouchesEndedPort(float x, float y)
 	{
-		OnTouchesEnded(x, y + (float)Screen.height);
+		OnTouchesEnded(x, y + Screen.height);
 	}
 
 	private void OnKeypadBegan(string keys)
@@ -562,24 +562,24 @@ public class LauncherMainScript : MonoBehaviour
 					bIsJoystickKeyDown = true;
 					bIsCheckKeyArray[0] = true;
 				}
-				string empty = string.Empty;
+				string keys = string.Empty;
 				for (int i = 0; i < bIsCheckKeyArray.Length; i++)
 				{
 					if (bIsCheckKeyArray[i])
 					{
 						if (i == 0)
 						{
-							empty = strCharArray[i];
+							keys = strCharArray[i];
 						}
 						else
 						{
-							empty = string.Format("{0}{1}", empty, strCharArray[i]);
+							keys = string.Format("{0}{1}", keys, strCharArray[i]);
 						}
 					}
 				}
-				if (empty.Length > 0)
+				if (keys.Length > 0)
 				{
-					OnKeypadBegan(empty);
+					OnKeypadBegan(keys);
 				}
 			}
 			else
@@ -635,8 +635,8 @@ public class LauncherMainScript : MonoBehaviour
 		if (Input.mousePosition != vector3MousePosition)
 		{
 			cursorObj.SetActive(value: true);
-			Vector3 vector = Camera.main.ScreenToWorldPoint(Input.mousePosition);
-			cursorObj.transform.position = new Vector3(vector.x, vector.y, 0f);
+			Vector3 worldPosition = Camera.main.ScreenToWorldPoint(Input.mousePosition);
+			cursorObj.transform.position = new Vector3(worldPosition.x, worldPosition.y, 0f);
 			vector3MousePosition = Input.mousePosition;
 			cursorVisibleTime = 1f;
 		}

@@ -655,12 +655,12 @@ public class LauncherUICommandPost : Singleton<LauncherUICommandPost>
 			// first match returns.
 			if (go.name.Contains("Tab"))
 			{
-				string[] array = go.name.Split(' ');
+				string[] words = go.name.Split(' ');
                 SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
 				
 				this.StartCoroutine(SingletonA<InputDisplay>.Instance.HideObjcet(this.wait));
 
-                this.nSelectTabIndex = int.Parse(array[1]);
+                this.nSelectTabIndex = int.Parse(words[1]);
                 this.nSelectItemIndex = 0;
 
                 this.nLastTopIndex = 0;

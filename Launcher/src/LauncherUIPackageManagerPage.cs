@@ -126,13 +126,13 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
             if (up)
             {
                 // This is the number of rows left over on the final partial page. For example, 30
-                // packages gives (30-17)%8 = 5, so unshow_itemmm = 24. Counts of 16 or fewer give
+                // packages gives (30-17)%8 = 5, so last_scroll_item = 24. Counts of 16 or fewer give
                 // a zero or negative remainder in C#.
                 int unshow_item = (packages.Count - 8 - 8 - 1) % 8;
-                int unshow_itemmm = packages.Count - 1 - unshow_item;
-                // Scrolling moves only while the selection is at or before unshow_itemmm. Later
+                int last_scroll_item = packages.Count - 1 - unshow_item;
+                // Scrolling moves only while the selection is at or before last_scroll_item. Later
                 // rows leave the root where it is.
-                if (unshow_itemmm + 1 > nSelectItemIndex)
+                if (last_scroll_item + 1 > nSelectItemIndex)
                 {
                     if (nSelectItemIndex < 9)
                     {
@@ -196,13 +196,12 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
     {
         for (int i = 0; i < 10; i++)
         {
-            // The local variable item hides the field item, so this loop never changes the field.
-            GameObject item = GameObject.Instantiate(m_goPackageItem, m_goPackageRoot.transform);
-            PrefabInstallPackageItem _item = item.AddComponent<PrefabInstallPackageItem>();
-            _item.SetSprite(installImages, Singleton<LauncherUICommandPost>.Instance.backgroundImages);
-            _item.ResetItem();
-            prefabPackageItems.Add(_item);
-            item.transform.localPosition = new Vector3(0f, 705f - i * 173f, 1f);
+            GameObject go = GameObject.Instantiate(m_goPackageItem, m_goPackageRoot.transform);
+            PrefabInstallPackageItem packageItem = go.AddComponent<PrefabInstallPackageItem>();
+            packageItem.SetSprite(installImages, Singleton<LauncherUICommandPost>.Instance.backgroundImages);
+            packageItem.ResetItem();
+            prefabPackageItems.Add(packageItem);
+            go.transform.localPosition = new Vector3(0f, 705f - i * 173f, 1f);
         }
     }
     /// <summary>
@@ -211,14 +210,14 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
     /// </summary>
     private void CreatePackageItem(int i)
     {
-        GameObject item = GameObject.Instantiate(m_goPackageItem, m_goPackageRoot.transform);
-        item.name = $"UserInstallPackageGame {i:D3}";
+        GameObject go = GameObject.Instantiate(m_goPackageItem, m_goPackageRoot.transform);
+        go.name = $"UserInstallPackageGame {i:D3}";
         Debug.LogError("=================================================================CreatePackageItem_0");
-        Debug.LogError(item.name + ", " + i.ToString() + ", ");
-        PrefabInstallPackageItem _item = item.AddComponent<PrefabInstallPackageItem>();
-        _item.SetSprite(installImages, Singleton<LauncherUICommandPost>.Instance.backgroundImages);
-        _item.ResetItem();
-        prefabPackageItems.Add(_item);
+        Debug.LogError(go.name + ", " + i.ToString() + ", ");
+        PrefabInstallPackageItem packageItem = go.AddComponent<PrefabInstallPackageItem>();
+        packageItem.SetSprite(installImages, Singleton<LauncherUICommandPost>.Instance.backgroundImages);
+        packageItem.ResetItem();
+        prefabPackageItems.Add(packageItem);
     }
     /// <summary>
     /// Must run before any other member. It looks up the scene objects by hierarchy path, and Find
@@ -345,13 +344,13 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
             GameObject go = gos[i];
             if (go.name.Contains("Tab"))
             {
-                string[] name = go.name.Split(' ');
+                string[] words = go.name.Split(' ');
                 AudioPlayer.Instance.Play("Etc", "Button");
                 StartCoroutine(InputDisplay.Instance.HideObjcet(wait));
 
                 // The tab object's name must have a number as its second space-separated word.
                 // Otherwise int.Parse throws.
-                nSelectTabIndex = int.Parse(name[1]);
+                nSelectTabIndex = int.Parse(words[1]);
 
                 // While the list has focus (nSelectIndex 1), a tab touch only records the tab
                 // index and does not switch tabs.
@@ -831,8 +830,8 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
     {
         yield return null;
         var currentPosition = m_goPackageRoot.transform.localPosition.y;
-        var vc = (RectTransform)m_goPackageRoot.transform;
-        var max = (vc.sizeDelta.y);
+        var rectTransform = (RectTransform)m_goPackageRoot.transform;
+        var max = rectTransform.sizeDelta.y;
         if (currentPosition <= 10f)
         {
             if (m_gosArrowButtons[0].activeSelf)

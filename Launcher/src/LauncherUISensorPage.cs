@@ -61,7 +61,7 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
         }
         
         int a = 0;
-        string b = "";
+        string bits = "";
 
         // Binary conversion loop; a < a + 1 holds for every a, so only the k <= 0 break ends it.
         while (a < a + 1)
@@ -71,17 +71,17 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
                 break;
             }
 
-            // Prepends each remainder, so b reads most significant bit first: k = 13 gives "1101".
-            b = (k % 2) + b;
+            // Prepends each remainder, so bits reads most significant bit first: k = 13 gives "1101".
+            bits = (k % 2) + bits;
             k /= 2;
         }
 
         // The binary digits are reparsed as a decimal number so D4 can pad them to four
         // characters: k = 2 gives "10", then "0010". A mask over four bits yields more than four
         // digits, and from nine up int.Parse overflows.
-        int a1 = b.Length > 0 ? int.Parse(b) : 0;
+        int bitsAsNumber = bits.Length > 0 ? int.Parse(bits) : 0;
 
-        sensor = string.Format("{0:D4}", a1);
+        sensor = string.Format("{0:D4}", bitsAsNumber);
 
         // With SB set the two halves swap: "0010" becomes "1000".
         if (_back)
@@ -126,37 +126,37 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
             color_Change_Msg = "";
         }
 
-        string a;
+        string line;
 
         switch (c)
         {
             case 0:
                 images[k].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strRed);
 
-                a = string.Format("<color=red>SENSOR {0} ERROR</color>", Math.Abs(k - 4));
+                line = string.Format("<color=red>SENSOR {0} ERROR</color>", Math.Abs(k - 4));
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
 
                 if (color_Change_Msg.Length == 0)
                 {
-                    a = string.Format("{0}", Math.Abs(k - 4));
+                    line = string.Format("{0}", Math.Abs(k - 4));
                 }
                 else
                 {
-                    a = string.Format("{0}, ", Math.Abs(k - 4));
+                    line = string.Format("{0}, ", Math.Abs(k - 4));
                 }
 
                 // Prepends, so with all four failing the list reads "1, 2, 3, 4".
-                color_Change_Msg = string.Format("{0}{1}", a, color_Change_Msg);
+                color_Change_Msg = string.Format("{0}{1}", line, color_Change_Msg);
 
                 break;
 
             case 1:
                 images[k].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
 
-                a = string.Format("<color=green>SENSOR {0} OK</color>", Math.Abs(k - 4));
+                line = string.Format("<color=green>SENSOR {0} OK</color>", Math.Abs(k - 4));
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
 
                 break;
 
@@ -184,48 +184,48 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
     /// </summary>
     void AcColorChange(char c)
     {
-        string a;
+        string line;
 
         switch (c)
         {
             case 'D':
                 acimages[1].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
 
-                a = string.Format("<color=green>{0}</color>", "TRIANGLE DOWN\nBUTTON OK");
+                line = string.Format("<color=green>{0}</color>", "TRIANGLE DOWN\nBUTTON OK");
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
                 break;
 
             case 'L':
                 acimages[2].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
 
-                a = string.Format("<color=green>{0}</color>", "TRIANGLE LEFT\nBUTTON OK");
+                line = string.Format("<color=green>{0}</color>", "TRIANGLE LEFT\nBUTTON OK");
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
                 break;
 
             case 'M':
                 acimages[4].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
 
-                a = string.Format("<color=green>{0}</color>", "QUADRANGLE\nBUTTON OK");
+                line = string.Format("<color=green>{0}</color>", "QUADRANGLE\nBUTTON OK");
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
                 break;
 
             case 'R':
                 acimages[3].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
 
-                a = string.Format("<color=green>{0}</color>", "TRIANGLE RIGHT\nBUTTON OK");
+                line = string.Format("<color=green>{0}</color>", "TRIANGLE RIGHT\nBUTTON OK");
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
                 break;
 
             case 'S':
                 acimages[5].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
 
-                a = string.Format("<color=green>{0}</color>", "CIRCLE\nBUTTON OK");
+                line = string.Format("<color=green>{0}</color>", "CIRCLE\nBUTTON OK");
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
                 break;
 
             case 'T':
@@ -234,9 +234,9 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
             case 'U':
                 acimages[0].color = Singleton<LauncherUICommandPost>.Instance.HexToColor(strGreen);
 
-                a = string.Format("<color=green>{0}</color>", "TRIANGLE UP\nBUTTON OK");
+                line = string.Format("<color=green>{0}</color>", "TRIANGLE UP\nBUTTON OK");
 
-                stringBuilder.AppendLine(a);
+                stringBuilder.AppendLine(line);
                 break;
         }
     }
@@ -406,9 +406,9 @@ public class LauncherUISensorPage : Singleton<LauncherUISensorPage>
 
             stringBuilder.AppendLine("RF CARD READ CHECK RESULT\n");
 
-            string a = string.Format("<color=green>{0}</color>", "READ OK");
+            string line = string.Format("<color=green>{0}</color>", "READ OK");
 
-            stringBuilder.AppendLine(a);
+            stringBuilder.AppendLine(line);
 
             resultText.text = stringBuilder.ToString();
 

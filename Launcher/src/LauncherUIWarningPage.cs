@@ -18,7 +18,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
     GameObject selectAgree;
     GameObject shutdownBtnTest;
 
-    int m_nLoadingPageIndex = (int)0;
+    int m_nLoadingPageIndex = 0;
     int m_nRet;
     int SelectObjIdx
     {
@@ -67,10 +67,10 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
     GameObject rightBtn;
     GameObject rightSelectImg;
 
-    bool isAgree = (bool)false;
-    bool isShutdownTest = (bool)false;
+    bool isAgree = false;
+    bool isShutdownTest = false;
 
-    bool firstOpenLastPage = (bool)true;
+    bool firstOpenLastPage = true;
 
     int selectObjIdx;
 
@@ -110,9 +110,9 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
         rightBtn = warningBtn.transform.Find("Right_Btn").gameObject;
         rightSelectImg = rightBtn.transform.GetChild(0).gameObject;
 
-        isAgree = (bool)false;
+        isAgree = false;
 
-        firstOpenLastPage = (bool)true;
+        firstOpenLastPage = true;
 
         selectAgree.SetActive(false);
     }
@@ -122,12 +122,12 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
     /// </summary>
     public void StartShow()
     {
-        m_nRet = (int)0;
+        m_nRet = 0;
 
         m_goWarningPanel.SetActive(true);
         m_goWarningRootObject.SetActive(true);
 
-        m_nLoadingPageIndex = (int)0;
+        m_nLoadingPageIndex = 0;
         for (int i = 0; i < m_goWarningRootObject.transform.childCount; i++)
         {
             m_agoWarningObjects[i].SetActive(false);
@@ -146,7 +146,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
     {
         for (int i = 0; i < m_goWarningRootObject.transform.childCount - 1; i++)
         {
-            yield return new WaitForSeconds((float)2f);
+            yield return new WaitForSeconds(2f);
 
             OnRight();
         }
@@ -193,7 +193,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
         // the default highlight on Agree is set just once.
         if (m_nLoadingPageIndex == m_goWarningRootObject.transform.childCount - 1 && firstOpenLastPage == true)
         {
-            firstOpenLastPage = (bool)false;
+            firstOpenLastPage = false;
 
             leftBtn.SetActive(true);
             rightBtn.SetActive(true);
@@ -223,48 +223,48 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
         // panel is inactive.
         if (isAgree) return false;
 
-        GameObject _object = MHGameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject clicked = MHGameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
         if (m_goWarningPanel.activeInHierarchy == false)
             return false;
 
         // Input is blocked while the package-check spinner is visible.
         if (m_goBootPackageCheck.activeSelf == true)
-            return (bool)false;
+            return false;
 
         SingletonA<InputDisplay>.Instance.Display(x, y);
 
-        if (_object == null)
+        if (clicked == null)
         {
             SingletonA<AudioPlayer>.Instance.Play("MissA", "MissA1", false);
-            return (bool)false;
+            return false;
         }
 
         // Matched with Contains, so any clicked object whose name includes "Agree", such as its
         // select image, also counts.
-        if (_object.name.Contains("Agree"))
+        if (clicked.name.Contains("Agree"))
         {
             OnAgree();
             return true;
         }
 
-        if (_object.name.Contains("Left_Btn"))
+        if (clicked.name.Contains("Left_Btn"))
         {
             OnLeft();
             return true;
         }
 
-        if (_object.name.Contains("Right_Btn"))
+        if (clicked.name.Contains("Right_Btn"))
         {
             OnRight();
             return true;
         }
 
-        return (bool)false;
+        return false;
     }
 
     public void OnKeypadBegan(string keys)
     {
-        if (isAgree == (bool)true)
+        if (isAgree == true)
             return;
         if (m_goWarningPanel.activeInHierarchy == false)
             return;
@@ -276,7 +276,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
         if (leftBtn.activeSelf == false)
             return;
 
-        if (keys.CompareTo("S") == (int)0)
+        if (keys.CompareTo("S") == 0)
         {
             switch (SelectObjIdx)
             {
@@ -291,7 +291,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
                     break;
             }
         }
-        else if (keys.CompareTo("L") == (int)0)
+        else if (keys.CompareTo("L") == 0)
         {
             if (leftBtn.activeSelf == true)
             {
@@ -301,7 +301,7 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
                 SingletonA<AudioPlayer>.Instance.Play("Etc", "Move", false);
             }
         }
-        else if (keys.CompareTo("R") == (int)0)
+        else if (keys.CompareTo("R") == 0)
         {
             if (rightBtn.activeSelf == true)
             {
@@ -376,6 +376,6 @@ public class LauncherUIWarningPage : Singleton<LauncherUIWarningPage>
 
         CancelInvoke();
         SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
-        m_nRet = (int)1;
+        m_nRet = 1;
     }
 }

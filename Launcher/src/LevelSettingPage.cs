@@ -15,14 +15,14 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
 
     string[] subParents = new string[] { "Level Title Text", "Game Title Text" };
 
-    int _nSelectIndex = (int)0;
+    int _nSelectIndex = 0;
 
     Vector3 _vectorTop;
     Vector3 _vectorBottom;
 
     public void StartA()
     {
-        _nSelectIndex = (int)0;
+        _nSelectIndex = 0;
         _objLevelSettingPanel = GameObject.Find("LevelSettingPanel");
         _objLevelBody = _objLevelSettingPanel.transform.Find("Scroll View/Viewport/Level Content").gameObject;
 
@@ -46,23 +46,23 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
         // Scroll positions for the content: 0 shows the first rows and 1300 shows the last ones.
         _vectorBottom = new Vector3(_prefabRoot.localPosition.x, 1300);
 
-        for (int i = (int)0; i < 30; i++)
+        for (int i = 0; i < 30; i++)
         {
             PrefabSettingLevelData pl = Instantiate(prefab, _prefabRoot).AddComponent<PrefabSettingLevelData>();
 
             int value = SingletonA<Setting>.Instance.GetValueInt("nLevelPoint", i);
-            pl.SetName(i, value, (int)1);
+            pl.SetName(i, value, 1);
             
             // Level 0 gets lower bound 0 and the last level gets upper bound 0; every other level
             // is bounded by the previous level's stored value and its own. For example, if level 4
             // is 200 and level 5 is 250, level 5's range is (200, 250).
-            if (i == (int)0)
+            if (i == 0)
             {
-                pl.SetRange((int)0, value);
+                pl.SetRange(0, value);
             }
-            else if (i == (int)29)
+            else if (i == 29)
             {
-                pl.SetRange(value, (int)0);
+                pl.SetRange(value, 0);
             }
             else
             {
@@ -85,15 +85,15 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
             PrefabSettingLevelData pl = prefabSettingLevelDatas[i];
             int value = SingletonA<Setting>.Instance.GetValueInt("nLevelPoint", i);
 
-            pl.SetName(i, value, (int)1);
+            pl.SetName(i, value, 1);
 
-            if (i == (int)0)
+            if (i == 0)
             {
-                pl.SetRange((int)0, value);
+                pl.SetRange(0, value);
             }
-            else if (i == (int)29)
+            else if (i == 29)
             {
-                pl.SetRange(value, (int)0);
+                pl.SetRange(value, 0);
             }
             else
             {
@@ -117,7 +117,7 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
 
     void AllDeselect()
     {
-        Singleton<LauncherUISettingPage>.Instance.SelectTitle((int)1, false);
+        Singleton<LauncherUISettingPage>.Instance.SelectTitle(1, false);
         Singleton<LauncherUISettingPage>.Instance.SelectSaveButton(false);
 
         for (int i = 0; i < prefabSettingLevelDatas.Length; i++)
@@ -129,11 +129,11 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
     void SelectUpdate()
     {
         AllDeselect();
-        if (_nSelectIndex == (int)0)
+        if (_nSelectIndex == 0)
         {
-            Singleton<LauncherUISettingPage>.Instance.SelectTitle((int)1, true);
+            Singleton<LauncherUISettingPage>.Instance.SelectTitle(1, true);
         }
-        else if (_nSelectIndex < (int)31)
+        else if (_nSelectIndex < 31)
         {
 
             // The view jumps only when the selection enters the first half (index 1 or 15) or the
@@ -155,7 +155,7 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
 
     public void SaveLevelConfig()
     {
-        for (int i = (int)0; i < prefabSettingLevelDatas.Length; i++)
+        for (int i = 0; i < prefabSettingLevelDatas.Length; i++)
         {
             int value = prefabSettingLevelDatas[i].GetValue();
             SingletonA<Setting>.Instance.SetArrayValue("nLevelPoint", i, value);
@@ -173,13 +173,13 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
     /// </summary>
     void UpValueUpdate()
     {
-        if (_nSelectIndex == (int)0)
+        if (_nSelectIndex == 0)
         {
             Close();
             Singleton<LauncherUISettingPage>.Instance.ChangePage(0);
             Singleton<GameSettingPage>.Instance.StartShow();
         }
-        else if (_nSelectIndex < (int)31)
+        else if (_nSelectIndex < 31)
         {
             prefabSettingLevelDatas[_nSelectIndex - 1].UpValue();
         }
@@ -187,13 +187,13 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
 
     void DownValueUpdate()
     {
-        if (_nSelectIndex == (int)0)
+        if (_nSelectIndex == 0)
         {
             Close();
             Singleton<LauncherUISettingPage>.Instance.ChangePage(0);
             Singleton<GameSettingPage>.Instance.StartShow();
         }
-        else if (_nSelectIndex < (int)31)
+        else if (_nSelectIndex < 31)
         {
             prefabSettingLevelDatas[_nSelectIndex - 1].DownValue();
         }
@@ -205,7 +205,7 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
     void UpSelectUpdate()
     {
         _nSelectIndex++;
-        if (_nSelectIndex > (int)31)
+        if (_nSelectIndex > 31)
             _nSelectIndex = 0;
         SelectUpdate();
     }
@@ -213,8 +213,8 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
     void DownSelectUpdate()
     {
         _nSelectIndex--;
-        if (_nSelectIndex < (int)0)
-            _nSelectIndex = (int)31;
+        if (_nSelectIndex < 0)
+            _nSelectIndex = 31;
         SelectUpdate();
     }
 
@@ -253,11 +253,11 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
     public void StartShow()
     {
         AllDeselect();
-        _nSelectIndex = (int)0;
+        _nSelectIndex = 0;
         
-        Singleton<LauncherUISettingPage>.Instance.SelectTitle((int)1, true);
+        Singleton<LauncherUISettingPage>.Instance.SelectTitle(1, true);
         UIRefresh();
-        SetActive((bool)true);
+        SetActive(true);
     }
 
     public void SetActive(bool bIsActive)
@@ -272,20 +272,20 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
 
     public void Close()
     {
-        SetActive((bool)false);
-        Singleton<LauncherUISettingPage>.Instance.SelectTitle((int)1, false);
+        SetActive(false);
+        Singleton<LauncherUISettingPage>.Instance.SelectTitle(1, false);
         SingletonA<InputDisplay>.Instance.Clear();
     }
 
     public bool UIOnClick(float x, float y)
     {
-        GameObject _object = MHGameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
+        GameObject clicked = MHGameObjectManager.GetClickedObject2D(new Vector2(x, y), Camera.main);
         if (_objLevelSettingPanel.activeInHierarchy == false)
             return false;
 
         SingletonA<InputDisplay>.Instance.Display(x, y);
 
-        if (_object == null)
+        if (clicked == null)
         {
             SingletonA<AudioPlayer>.Instance.Play("MissA", "MissA1", false);
             return false;
@@ -293,21 +293,21 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
 
         SingletonA<AudioPlayer>.Instance.Play("Etc", "Button", false);
 
-        if (_object.name.Equals(subParents[0]))
+        if (clicked.name.Equals(subParents[0]))
         {
             _nSelectIndex = 0;
             SelectUpdate();
             return false;
         }
-        else if (_object.name.Equals(subParents[1]))
+        else if (clicked.name.Equals(subParents[1]))
         {
             _nSelectIndex = 0;
             Close();
-            Singleton<LauncherUISettingPage>.Instance.ChangePage((int)0);
+            Singleton<LauncherUISettingPage>.Instance.ChangePage(0);
             Singleton<GameSettingPage>.Instance.StartShow();
             return true;
         }
-        else if (_object.name.Equals("Start"))
+        else if (clicked.name.Equals("Start"))
         {
             Singleton<LauncherUISettingPage>.Instance.Save();
             return true;
@@ -317,16 +317,16 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
             // Row buttons are expected to have space-separated names where the third word is Plus
             // or Minus and the fourth word is the zero-based level index; any other name makes the
             // parse or the index throw.
-            string[] b = _object.name.Split(' ');
-            _nSelectIndex = int.Parse(b[3]) + 1;
+            string[] words = clicked.name.Split(' ');
+            _nSelectIndex = int.Parse(words[3]) + 1;
 
-            PrefabSettingLevelData pl = prefabSettingLevelDatas[_nSelectIndex - (int)1];
+            PrefabSettingLevelData pl = prefabSettingLevelDatas[_nSelectIndex - 1];
 
-            if (b[2].Equals("Plus"))
+            if (words[2].Equals("Plus"))
             {
                 pl.UpValue();
             }
-            else if (b[2].Equals("Minus"))
+            else if (words[2].Equals("Minus"))
             {
                 pl.DownValue();
             }
@@ -363,18 +363,18 @@ public class LevelSettingPage : Singleton<LevelSettingPage>
         else if (keys.Equals("S"))
         {
             // Save works only while the save button is selected.
-            if (_nSelectIndex == (int)31)
+            if (_nSelectIndex == 31)
             {
                 Singleton<LauncherUISettingPage>.Instance.Save();
             }
         }
         else if (keys.Equals("M"))
         {
-            Singleton<LauncherUISettingPage>.Instance.SetProc((int)1);
+            Singleton<LauncherUISettingPage>.Instance.SetProc(1);
         }
         else if (keys.Equals("SM"))
         {
-            Singleton<LauncherUISettingPage>.Instance.SetProc((int)2);
+            Singleton<LauncherUISettingPage>.Instance.SetProc(2);
         }
     }
 }

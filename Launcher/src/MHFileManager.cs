@@ -22,19 +22,19 @@ public class MHFileManager
     /// </summary>
     public static string GetDataPath(int n)
 	{
-		string[] array = Application.dataPath.Split('/');
-		int num = array.Length - n;
-		if (0 >= num)
+		string[] parts = Application.dataPath.Split('/');
+		int count = parts.Length - n;
+		if (0 >= count)
 		{
 			return null;
 		}
-		int num2 = 0;
+		int i = 0;
 		m_sb.Length = 0;
-		while (num2 < num)
+		while (i < count)
 		{
-			m_sb.Append(array[num2]);
+			m_sb.Append(parts[i]);
 			m_sb.Append("/");
-			num2++;
+			i++;
 		}
 		return m_sb.ToString();
 	}
@@ -97,14 +97,14 @@ public class MHFileManager
 			return null;
 		}
 		string[] files = Directory.GetFiles(dir);
-		foreach (string text in files)
+		foreach (string file in files)
 		{
 			// The comparison is case-sensitive, so "App.EXE" does not match. The first hit in
 			// GetFiles order wins.
-			string text2 = text.Substring(text.Length - 4, 4);
-			if (text2.CompareTo(".exe") == 0)
+			string extension = file.Substring(file.Length - 4, 4);
+			if (extension.CompareTo(".exe") == 0)
 			{
-				return text;
+				return file;
 			}
 		}
 		return null;
@@ -117,13 +117,13 @@ public class MHFileManager
 			return null;
 		}
 		string[] files = Directory.GetFiles(dir);
-		foreach (string text in files)
+		foreach (string file in files)
 		{
 			// GetFiles yields full paths, so strFileName must be the full path in the same form; a
 			// bare name never matches.
-			if (text.CompareTo(strFileName) == 0)
+			if (file.CompareTo(strFileName) == 0)
 			{
-				return text;
+				return file;
 			}
 		}
 		return null;
@@ -137,10 +137,10 @@ public class MHFileManager
 		}
 		using (FileStream fileStream = new FileStream(strPath, FileMode.Open, FileAccess.Read))
 		{
-			byte[] array = new byte[fileStream.Length];
+			byte[] bytes = new byte[fileStream.Length];
 			// Reads the whole file in a single Read call.
-			fileStream.Read(array, 0, array.Length);
-			return array;
+			fileStream.Read(bytes, 0, bytes.Length);
+			return bytes;
 		}
 	}
 
@@ -207,9 +207,9 @@ public class MHFileManager
 		CreateDirectory(m_sb.ToString());
 		m_sb.Append("/");
 		m_sb.Append(strFileName);
-		string strPath2 = m_sb.ToString();
+		string strFilePath = m_sb.ToString();
 		byte[] bytes = Encoding.Default.GetBytes(strData);
-		WriteFile(strPath2, bytes);
+		WriteFile(strFilePath, bytes);
 		return true;
 	}
 
@@ -222,8 +222,8 @@ public class MHFileManager
 		CreateDirectory(m_sb.ToString());
 		m_sb.Append("/");
 		m_sb.Append(strFileName);
-		string strPath2 = m_sb.ToString();
-		WriteFile(strPath2, bytes);
+		string strFilePath = m_sb.ToString();
+		WriteFile(strFilePath, bytes);
 		return true;
 	}
 
@@ -234,8 +234,8 @@ public class MHFileManager
 		m_sb.Append(strPath);
 		m_sb.Append("/");
 		m_sb.Append(strFileName);
-		string strPath2 = m_sb.ToString();
-		WriteFile(strPath2, byteData);
+		string strFilePath = m_sb.ToString();
+		WriteFile(strFilePath, byteData);
 		return true;
 	}
 
@@ -246,9 +246,9 @@ public class MHFileManager
 		m_sb.Append(strPath);
 		m_sb.Append("/");
 		m_sb.Append(strFileName);
-		string strPath2 = m_sb.ToString();
+		string strFilePath = m_sb.ToString();
 		byte[] bytes = Encoding.Default.GetBytes(strData);
-		WriteFile(strPath2, bytes, mode);
+		WriteFile(strFilePath, bytes, mode);
 		return true;
 	}
 
@@ -286,17 +286,17 @@ public class MHFileManager
 		m_sb.Append(strPath);
 		m_sb.Append("/");
 		m_sb.Append(strDirectoryName);
-		string text = m_sb.ToString();
-		if (!Directory.Exists(text))
+		string strDirPath = m_sb.ToString();
+		if (!Directory.Exists(strDirPath))
 		{
 			return;
 		}
-		string[] files = Directory.GetFiles(text);
-		for (int num = files.Length; --num >= 0; File.Delete(files[num]))
+		string[] files = Directory.GetFiles(strDirPath);
+		for (int i = files.Length; --i >= 0; File.Delete(files[i]))
 		{
 		}
-		string[] directories = Directory.GetDirectories(text);
-		for (int num = directories.Length; --num >= 0; Directory.Delete(directories[num], true))
+		string[] directories = Directory.GetDirectories(strDirPath);
+		for (int i = directories.Length; --i >= 0; Directory.Delete(directories[i], true))
 		{
 		}
 	}
@@ -307,12 +307,12 @@ public class MHFileManager
 		m_sb.Append(strPath);
 		m_sb.Append("/");
 		m_sb.Append(strDirectoryName);
-		string text = m_sb.ToString();
-		if (!Directory.Exists(text))
+		string strDirPath = m_sb.ToString();
+		if (!Directory.Exists(strDirPath))
 		{
 			return;
 		}
-		Directory.Delete(text, true);
+		Directory.Delete(strDirPath, true);
 	}
 
 	public static bool IsDirectory(string strPath, string strDirectoryName)
@@ -352,9 +352,9 @@ public class MHFileManager
 			return true;
 		}
 		string[] directories = Directory.GetDirectories(strPath);
-		foreach (string strPath2 in directories)
+		foreach (string strSubPath in directories)
 		{
-			if (IsFiles(strPath2))
+			if (IsFiles(strSubPath))
 			{
 				return true;
 			}
@@ -371,23 +371,23 @@ public class MHFileManager
 	{
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			string text = Application.persistentDataPath;
-			text = text.Substring(0, text.LastIndexOf('/'));
-			text = Path.Combine(text, strPath);
-			if (!Directory.Exists(text))
+			string path = Application.persistentDataPath;
+			path = path.Substring(0, path.LastIndexOf('/'));
+			path = Path.Combine(path, strPath);
+			if (!Directory.Exists(path))
 			{
-				Directory.CreateDirectory(text);
+				Directory.CreateDirectory(path);
 			}
 		}
 		else
 		{
-			string text2 = Application.dataPath;
-			text2 = text2.Substring(0, text2.LastIndexOf('/'));
-			text2 = text2.Substring(0, text2.LastIndexOf('/'));
-			text2 = Path.Combine(text2, strPath);
-			if (!Directory.Exists(text2))
+			string path = Application.dataPath;
+			path = path.Substring(0, path.LastIndexOf('/'));
+			path = path.Substring(0, path.LastIndexOf('/'));
+			path = Path.Combine(path, strPath);
+			if (!Directory.Exists(path))
 			{
-				Directory.CreateDirectory(text2);
+				Directory.CreateDirectory(path);
 			}
 		}
 	}
@@ -398,22 +398,22 @@ public class MHFileManager
 		{
 			// Drops the last five characters, then the last segment: "/A/Game.app/Contents"
 			// becomes "/A/Game.app".
-			string text = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
-			text = text.Substring(0, text.LastIndexOf('/'));
-			return Path.Combine(Path.Combine(text, "Documents"), filename);
+			string path = Application.dataPath.Substring(0, Application.dataPath.Length - 5);
+			path = path.Substring(0, path.LastIndexOf('/'));
+			return Path.Combine(Path.Combine(path, "Documents"), filename);
 		}
 		if (Application.platform == RuntimePlatform.Android)
 		{
-			string text2 = Application.persistentDataPath;
-			text2 = text2.Substring(0, text2.LastIndexOf('/'));
-			return Path.Combine(text2, filename);
+			string path = Application.persistentDataPath;
+			path = path.Substring(0, path.LastIndexOf('/'));
+			return Path.Combine(path, filename);
 		}
 		// Same base as CreateDirectory, so Write's CreateDirectory("Output") makes the folder it
 		// then writes into.
-		string text3 = Application.dataPath;
-		text3 = text3.Substring(0, text3.LastIndexOf('/'));
-		text3 = text3.Substring(0, text3.LastIndexOf('/'));
-		return Path.Combine(text3, filename);
+		string basePath = Application.dataPath;
+		basePath = basePath.Substring(0, basePath.LastIndexOf('/'));
+		basePath = basePath.Substring(0, basePath.LastIndexOf('/'));
+		return Path.Combine(basePath, filename);
 	}
 
 	public static bool ExistsFile(string path)
@@ -468,22 +468,22 @@ public class MHFileManager
 	/// <summary>
 	/// Same fallback order as ReadLevel, but the parsed shape is not checked.
 	/// </summary>
-	public static JsonObject ReadGameConfig(string paths)
+	public static JsonObject ReadGameConfig(string strFileName)
 	{
 		JsonObject jsonObject;
 		try
 		{
-			if (ExistsFile(PathForDocumentsFile($"Output/{paths}")))
+			if (ExistsFile(PathForDocumentsFile($"Output/{strFileName}")))
 			{
-				return SingletonA<MHJsonParser>.Instance.parse(Read(PathForDocumentsFile($"Output/{paths}")));
+				return SingletonA<MHJsonParser>.Instance.parse(Read(PathForDocumentsFile($"Output/{strFileName}")));
 			}
-			jsonObject = SingletonA<MHJsonParser>.Instance.parse(Read(LoadStreamingAssetsPath($"{paths}")));
-			Write($"Output/{paths}", jsonObject);
+			jsonObject = SingletonA<MHJsonParser>.Instance.parse(Read(LoadStreamingAssetsPath($"{strFileName}")));
+			Write($"Output/{strFileName}", jsonObject);
 		}
 		catch
 		{
-			jsonObject = SingletonA<MHJsonParser>.Instance.parse(LoadResourceTextfile($"{paths}.json"));
-			Write($"Output/{paths}", jsonObject);
+			jsonObject = SingletonA<MHJsonParser>.Instance.parse(LoadResourceTextfile($"{strFileName}.json"));
+			Write($"Output/{strFileName}", jsonObject);
 		}
 		return jsonObject;
 	}
@@ -498,12 +498,10 @@ public class MHFileManager
 	/// </summary>
 	public static void Write(string path, JsonObject jObject)
 	{
-		string text = path;
 		try
 		{
 			CreateDirectory("Output");
-			text = PathForDocumentsFile(path);
-			Singleton<LibAES256>.Instance.Write(text, jObject.ToString());
+			Singleton<LibAES256>.Instance.Write(PathForDocumentsFile(path), jObject.ToString());
 			UnityEngine.Debug.Log($"File Write Ok");
 		}
 		catch (Exception)
@@ -515,12 +513,12 @@ public class MHFileManager
 	/// <summary>
 	/// Unlike the JsonObject overload, path is used as given and not resolved.
 	/// </summary>
-	public static void Write(string path, string jObject)
+	public static void Write(string path, string text)
 	{
 		try
 		{
 			CreateDirectory("Output");
-			Singleton<LibAES256>.Instance.Write(path, jObject);
+			Singleton<LibAES256>.Instance.Write(path, text);
 			UnityEngine.Debug.Log($"File Write Ok");
 		}
 		catch (Exception)
@@ -534,25 +532,24 @@ public class MHFileManager
 		try
 		{
 			System.Diagnostics.Process[] processes = System.Diagnostics.Process.GetProcesses();
-			string text = process;
-			int num = 0;
+			int count = 0;
 			for (int i = 0; i < processes.Length; i++)
 			{
 				// ProcessName carries no ".exe" and is matched exactly, case included.
-				if (processes[i].ProcessName.Equals(text))
+				if (processes[i].ProcessName.Equals(process))
 				{
-					num++;
+					count++;
 				}
 			}
-			if (0 != num)
+			if (0 != count)
 			{
 				return true;
 			}
 			return false;
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError(message);
+			UnityEngine.Debug.LogError(e);
 			// False is also returned on failure, so false does not prove the process is absent.
 			return false;
 		}
@@ -659,9 +656,9 @@ public class MHFileManager
 			}
 			return true;
 		}
-		catch (Exception message)
+		catch (Exception e)
 		{
-			UnityEngine.Debug.LogError(message);
+			UnityEngine.Debug.LogError(e);
 			return false;
 		}
 	}

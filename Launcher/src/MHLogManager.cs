@@ -21,13 +21,13 @@ public class MHLogManager
 
 	public static void BackgroundSave()
 	{
-		var backupDirectory = $"{strPath}{strCountFileName}";
+		var path = $"{strPath}{strCountFileName}";
 		if (!Directory.Exists(strPath))
 		{
 			Directory.CreateDirectory(strPath);
 		}
 		// Runs on the worker thread and writes the state SaveLog took.
-		Singleton<LibAES256>.Instance.Write(backupDirectory, strSaveText);
+		Singleton<LibAES256>.Instance.Write(path, strSaveText);
 		Debug.Log("thread save log file");
 	}
 
@@ -92,9 +92,9 @@ public class MHLogManager
 
 	internal static void AddDetection()
 	{
-		int det = (int)jObject["detection"];
-		det++;
-		jObject["detection"] = det;
+		int detection = (int)jObject["detection"];
+		detection++;
+		jObject["detection"] = detection;
 		SaveLog();
 	}
 

@@ -350,28 +350,28 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
             }
             else if (MHSerialMsgSensor.IsERR(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
             }
             else if (MHSerialMsgSensor.IsKey(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
             }
             else if (MHSerialMsgSensor.IsResetCode(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
 
             }
             else if (MHSerialMsgSensor.IsHitCount(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
             }
             else if (MHSerialMsgSensor.IsGetTemper(jsonTemp))
             {
@@ -475,27 +475,27 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
             }
             else if (MHSerialMsgSensor.IsERR(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
             }
             else if (MHSerialMsgSensor.IsKey(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
             }
             else if (MHSerialMsgSensor.IsResetCode(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
             }
             else if (MHSerialMsgSensor.IsHitCount(jsonTemp))
             {
-                SRecvJson error = new SRecvJson();
-                error.json = jsonTemp;
-                m_listRecvJson.Enqueue(error);
+                SRecvJson recv = new SRecvJson();
+                recv.json = jsonTemp;
+                m_listRecvJson.Enqueue(recv);
             }
             else if (MHSerialMsgSensor.IsGetTemper(jsonTemp))
             {
@@ -639,23 +639,23 @@ public class MHSerialInterface : Singleton<MHSerialInterface>
                 continue;
             }
 
-            SRecvJson error = m_listRecvJson.Dequeue();
+            SRecvJson recvJson = m_listRecvJson.Dequeue();
 
             if (CallbackJson != null)
             {
-                CallbackJson(error.json);
+                CallbackJson(recvJson.json);
             }
 
         }
     }
 
-    public void SendData(int i,string data)
+    public void SendData(int nId,string data)
     {
-        if ((int)ENUM_SERIAL_TYPE.SENSOR == i)
+        if ((int)ENUM_SERIAL_TYPE.SENSOR == nId)
         {
             m_serial.Write(strSensorName, data);
         }
-        else if ((int)ENUM_SERIAL_TYPE.KEYPAD == i)
+        else if ((int)ENUM_SERIAL_TYPE.KEYPAD == nId)
         {
             m_serial.Write(strArcadeName, data);
         }

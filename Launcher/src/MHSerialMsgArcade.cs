@@ -243,8 +243,8 @@ public class MHSerialMsgSensor
         try
         {
             JsonObjectCollection cols = (JsonObjectCollection)json;
-            string a = cols["S"].GetValue().ToString();
-            return Convert.ToInt32(a);
+            string value = cols["S"].GetValue().ToString();
+            return Convert.ToInt32(value);
         }
         catch
         {
@@ -257,8 +257,8 @@ public class MHSerialMsgSensor
         try
         {
             JsonObjectCollection cols = (JsonObjectCollection)json;
-            string a = cols["M"].GetValue().ToString();
-            return Convert.ToInt32(a);
+            string value = cols["M"].GetValue().ToString();
+            return Convert.ToInt32(value);
         }
         catch
         {
@@ -271,9 +271,9 @@ public class MHSerialMsgSensor
         try
         {
             JsonObjectCollection cols = (JsonObjectCollection)json;
-            string a = cols["T"].GetValue().ToString();
+            string value = cols["T"].GetValue().ToString();
 
-            temp = Convert.ToDouble(a);
+            temp = Convert.ToDouble(value);
             
             // A reading of exactly zero is treated as a failed temperature read, the same as a
             // missing or unparsable "T" field.

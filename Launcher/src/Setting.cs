@@ -6,7 +6,7 @@ using UnityEngine;
 /// </summary>
 public class Setting : SingletonA<Setting>
 {
-    string paths;
+    string settingName;
     JsonObject m_json;
     Setting()
     {
@@ -18,13 +18,13 @@ public class Setting : SingletonA<Setting>
     }
     public void Load(string setting)
     {
-        paths = setting;
+        settingName = setting;
         m_json = MHFileManager.ReadGameConfig(setting);
     }
     public void Save()
     {
         // The name given to Load is reused here, e.g. Load("gameA") saves to "Output/gameA".
-        MHFileManager.Write(string.Format("Output/{0}", paths), m_json);
+        MHFileManager.Write(string.Format("Output/{0}", settingName), m_json);
     }
 
 

@@ -25,12 +25,11 @@ public class Warning : SingletonA<Warning>
     public void Load()
     {
         // The config key "warningtype" names the sensor settings file to read.
-        string bigsmallType = SingletonA<Config>.Instance.GetValueString("warningtype");
-        m_strWarningType = bigsmallType;
+        m_strWarningType = SingletonA<Config>.Instance.GetValueString("warningtype");
         // The screen type picks the sensor settings that CheckSensorData switches to.
         type = SingletonA<Config>.Instance.GetValueInt("type");
 
-        m_json = MHFileManager.ReadGameConfig(bigsmallType);
+        m_json = MHFileManager.ReadGameConfig(m_strWarningType);
     }
 
     public void Release()
