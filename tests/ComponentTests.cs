@@ -6,8 +6,11 @@ using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The joins of the first commit's files that a job rests on.</summary>
-public class JoinTests
+/// <summary>
+/// The settings files and the components that the pages reach through their public calls: sensor
+/// settings, ATSConfig, the setting reset, the sensor watchdog, BoxTimer and the level settings.
+/// </summary>
+public class ComponentTests
 {
     [Fact]
     public void TwentyFourInchBoardSwitchesToTheTypeASensorSettingsOnce()
