@@ -148,9 +148,8 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
                     {
                         // Index 9 and beyond maps to 8-row pages. For example, index 9–16 gives
                         // page 0 and an offset of 8 rows, and 17–24 gives page 1 and an offset of
-                        // 16 rows. top_index is computed but never used.
+                        // 16 rows.
                         var page_index = (nSelectItemIndex - 9) / 8;
-                        int top_index = (page_index + 2) * 8;
                         m_goPackageRoot.transform.localPosition = vector3Move * ((page_index + 2) * 8 - 8);
                     }
                 }
@@ -168,7 +167,6 @@ public class LauncherUIPackageManagerPage : Singleton<LauncherUIPackageManagerPa
                     else
                     {
                         var page_index = (nSelectItemIndex - 9) / 8;
-                        int top_index = (page_index + 2) * 8;
                         m_goPackageRoot.transform.localPosition = vector3Move * ((page_index + 2) * 8 - 8);
                     }
                 }

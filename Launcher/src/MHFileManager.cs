@@ -558,27 +558,27 @@ public class MHFileManager
 	/// <summary>
 	/// 0 to 4 pick a specific file; any other value, negatives included, gets setting_32A.
 	/// </summary>
-	public static JsonObject ResetConfig(int inch)
+	public static JsonObject ResetConfig(int type)
 	{
 		CreateFile = false;
 		JsonObject result;
-		if (inch == 0)
+		if (type == 0)
 		{
 			result = SingletonA<MHJsonParser>.Instance.parse(LoadResourceTextfile("setting_32.json"));
 		}
-		else if (inch == 1)
+		else if (type == 1)
 		{
 			result = SingletonA<MHJsonParser>.Instance.parse(LoadResourceTextfile("setting_49.json"));
 		}
-		else if (inch == 2)
+		else if (type == 2)
 		{
 			result = SingletonA<MHJsonParser>.Instance.parse(LoadResourceTextfile("setting_20.json"));
 		}
-		else if (inch == 3)
+		else if (type == 3)
 		{
 			result = SingletonA<MHJsonParser>.Instance.parse(LoadResourceTextfile("setting_24.json"));
 		}
-		else if (inch == 4)
+		else if (type == 4)
 		{
 			result = SingletonA<MHJsonParser>.Instance.parse(LoadResourceTextfile("setting_27.json"));
 		}
